@@ -1,0 +1,82 @@
+using System.Linq;
+using CSCore;
+using CSCore.Streams.Effects;
+using CSCore.Streams;
+
+namespace Rozhlas.Objects
+{
+    public abstract class AudioBase
+    {
+        PeakMeter m_peekMeter = null;
+        const double MaxDB = 30;
+
+        /// <summary>
+        /// Replaces any earlier meter. PeekValue follows only the newest chain.
+        /// </summary>
+        protected IWaveSource AddPeekMeter(ISampleSource ss, int interval)
+        {
+            StopFilters();
+
+            m_peekMeter = new PeakMeter(ss);
+            m_peekMeter.Interval = interval;
+
+            return m_peekMeter.ToWaveSource();
+        }
+
+        protected IWaveSource AddCompressor(IWaveSource ss, CompressorParams cpar)
+        {
+            // When disabled, the source passes through unchanged.
+            if (!cpar.Enabled)
+                return ss;
+
+            var comp = new DmoCompressorEffect(ss)
+            {
+                Attack = cpar.Attack,
+                Gain = cpar.Gain,
+                Predelay = cpar.Predelay,
+                Ratio = cpar.Ratio,
+                Release = cpar.Release,
+                Threshold = cpar.Threshold
+            };
+
+            return comp;
+        }
+
+        protected IWaveSource AddEqualizer(IWaveSource ss, EqualizerParams cpar)
+        {
+            if (!cpar.Enabled)
+                return ss;
+
+            Equalizer eq;
+            var eqss = ss.ToSampleSource().AppendSource(Equalizer.Create15BandEqualizer, out eq);
+
+            for (int i = 0; i < eq.SampleFilters.Count; i++)
+            {
+                // Each percentage maps linearly onto ±MaxDB. For example, 50 gives 15 dB and -100
+                // gives -30 dB. Values needs at least as many entries as there are filters.
+                float value = (float)((cpar.Values[i] / 100d) * MaxDB);
+                eq.SampleFilters[i].AverageGainDB = value;
+            }
+
+            return eqss.ToWaveSource();
+        }
+
+        public float PeekValue
+        {
+            get
+            {
+                // Loudest channel wins. Without a meter, this reads 0.
+                if (m_peekMeter != null)
+                    return m_peekMeter.ChannelPeakValues.Max();
+
+                return 0;
+            }
+        }
+
+        protected void StopFilters()
+        {
+            if (m_peekMeter != null)
+                m_peekMeter = null;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows;
+
+namespace Rozhlas
+{
+    /// <summary>
+    /// Interaction logic for WindowYesNo.xaml
+    /// </summary>
+    public partial class WindowYesNo : Window
+    {
+        /// <summary>
+        /// Shows a yes/no question; DialogResult is true for Yes and false for No.
+        /// </summary>
+        public WindowYesNo(string text2)
+        {
+            InitializeComponent();
+
+            text.Text = text2;
+        }
+
+        private void btYes_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+            this.Close();
+        }
+
+        private void btNo_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+            this.Close();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.ComponentModel;
+using System.Windows;
+
+namespace Rozhlas
+{
+    public partial class WindowDocument : Window // Zobrazení dokumentu
+    {
+        bool m_canClose = false;
+
+        public WindowDocument()
+        {
+            InitializeComponent();
+        }
+
+        public void SetDocument(string filePath)
+        {
+            // The file is opened read-only; FitToWidth runs after the document is assigned so it
+            // sizes the loaded pages.
+            var           x = new System.Windows.Xps.Packaging.XpsDocument(filePath, System.IO.FileAccess.Read);
+            var           f = x.GetFixedDocumentSequence();
+            docviewer.Document = f;
+            docviewer.FitToWidth();
+
+        }
+
+        public void CloseWindows()
+        {
+            m_canClose = true;
+            Close();
+        }
+
+        public void MoveDocUp()
+        {
+            // Two viewer steps per call, so each outside scroll command moves twice as far.
+            docviewer.MoveUp();
+            docviewer.MoveUp();
+        }
+
+        public void MoveDocDown()
+        {
+            docviewer.MoveDown();
+            docviewer.MoveDown();
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+        }
+    }
+}
