@@ -216,7 +216,7 @@ namespace Rozhlas
             // plain text.
             try
             {
-                if(fileName != null)
+                if(!string.IsNullOrEmpty(fileName))
                 {
                     richTextBox.Document.Blocks.Clear();
                     richTextBox.AppendText(ReadAllTextFromDocx(fileName));

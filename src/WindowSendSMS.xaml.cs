@@ -1,4 +1,5 @@
-using MivoLin.Services.ExcelReader;
+using MivoLin.Services;
+using static MivoLin.Services.ExcelReader;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
 using Rozhlas.Objects;

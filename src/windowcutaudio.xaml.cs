@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using Rozhlas.Objects;
 using System.Windows.Controls;
-using Shortcut = Rozhlas.Service.Shortcut;
 using Rozhlas.Resource;
 
 // https://stackoverflow.com/questions/374651/how-to-create-a-trim-bar-or-range-slider-in-wpf

@@ -2,6 +2,7 @@ using MQTTnet;
 using MQTTnet.Client;
 using MQTTnet.Extensions.ManagedClient;
 using MQTTnet.Packets;
+using MQTTnet.Protocol;
 using System;
 using System.ComponentModel;
 using System.Text;
@@ -144,15 +145,16 @@ namespace Rozhlas.Objects
         /// it once connected. Before Subscribe has run, the missing client throws and the call
         /// returns (false, message).
         /// </summary>
-        public async Task<(bool, string)> Send(string topic, string message)
+        public async Task<(bool, string)> Send(string topic, string message, MqttQualityOfServiceLevel qos = MqttQualityOfServiceLevel.AtMostOnce, string branch = "Info")
         {
             string error = null;
             bool r = false;
             try
             {
                 var applicationMessage = new MqttApplicationMessageBuilder()
-                    .WithTopic("IXVEVAN/Remote/Info/" + topic)
+                    .WithTopic("IXVEVAN/Remote/" + branch + "/" + topic)
                     .WithPayload(message)
+                    .WithQualityOfServiceLevel(qos)
                     .Build();
 
                 await m_client.EnqueueAsync(applicationMessage);

@@ -104,7 +104,7 @@ namespace Rozhlas.Objects
         {
             if (IsAnySignatureAfter)
             {
-                return new MessageItem() { Name = Resource.GResource.SignatureAfter, FilePath = GetSignature(setting) };
+                return new MessageItem() { Name = Resource.GResource.SignatureAfter, FilePath = GetSignature(setting, false) };
             }
 
             return null;

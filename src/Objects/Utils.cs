@@ -274,6 +274,14 @@ namespace Rozhlas.Objects
         public static string AppName { get; set; }
 
         /// <summary>
+        /// Language code of a LanguageID: "CZ" for 1, "SK" for any other value.
+        /// </summary>
+        public static string LanguageIDToString(int languageID)
+        {
+            return languageID == 1 ? "CZ" : "SK";
+        }
+
+        /// <summary>
         /// Creates the per-user settings folder on first access; AppName must be set before use.
         /// </summary>
         public static string SettingPath
@@ -460,7 +468,7 @@ namespace Rozhlas.Objects
             return null;
         }
 
-        public static T GetVisualChild<T>(DependencyObject parent) where T : Visual
+        public static T GetVisualChild<T>(DependencyObject parent) where T : class
         {
             T child = default(T);
             int numVisuals = VisualTreeHelper.GetChildrenCount(parent);

@@ -284,6 +284,30 @@ namespace Rozhlas.Resource {
             }
         }
         
+        public static string ErrorSMSContactNoName {
+            get {
+                return ResourceManager.GetString("ErrorSMSContactNoName", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSMSContactPhoneFormat {
+            get {
+                return ResourceManager.GetString("ErrorSMSContactPhoneFormat", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSMSGroupNoContacts {
+            get {
+                return ResourceManager.GetString("ErrorSMSGroupNoContacts", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSMSGroupNoName {
+            get {
+                return ResourceManager.GetString("ErrorSMSGroupNoName", resourceCulture);
+            }
+        }
+        
         public static string Exit {
             get {
                 return ResourceManager.GetString("Exit", resourceCulture);
@@ -575,6 +599,12 @@ namespace Rozhlas.Resource {
         public static string OpenDocumentFileFilter {
             get {
                 return ResourceManager.GetString("OpenDocumentFileFilter", resourceCulture);
+            }
+        }
+        
+        public static string OpenDocumentFileFilter2 {
+            get {
+                return ResourceManager.GetString("OpenDocumentFileFilter2", resourceCulture);
             }
         }
         
@@ -1085,6 +1115,18 @@ namespace Rozhlas.Resource {
         public static string Sunday {
             get {
                 return ResourceManager.GetString("Sunday", resourceCulture);
+            }
+        }
+        
+        public static string SynthFemale {
+            get {
+                return ResourceManager.GetString("SynthFemale", resourceCulture);
+            }
+        }
+        
+        public static string SynthMale {
+            get {
+                return ResourceManager.GetString("SynthMale", resourceCulture);
             }
         }
         

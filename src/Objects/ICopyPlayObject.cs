@@ -1,0 +1,7 @@
+namespace Rozhlas.Objects
+{
+    public interface ICopyPlayObject
+    {
+        object Copy();
+    }
+}

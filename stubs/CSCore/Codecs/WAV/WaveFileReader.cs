@@ -1,0 +1,39 @@
+// Stand-in for CSCore's WaveFileReader: decodes PCM and IEEE float WAV files through NAudio.Core.
+using System;
+using NAudio.Wave;
+
+namespace CSCore.Codecs.WAV;
+
+public class WaveFileReader : IWaveSource
+{
+    readonly NAudio.Wave.WaveFileReader m_reader;
+
+    public WaveFileReader(string path)
+    {
+        m_reader = new NAudio.Wave.WaveFileReader(path);
+        var f = m_reader.WaveFormat is WaveFormatExtensible ext ? ext.ToStandardWaveFormat() : m_reader.WaveFormat;
+        if (f.Encoding == WaveFormatEncoding.Pcm || f.Encoding == WaveFormatEncoding.IeeeFloat && f.BitsPerSample == 32)
+            WaveFormat = new CSCore.WaveFormat(f.SampleRate, f.BitsPerSample, f.Channels,
+                f.Encoding == WaveFormatEncoding.Pcm ? AudioEncoding.Pcm : AudioEncoding.IeeeFloat);
+        else
+        {
+            m_reader.Dispose();
+            throw new NotSupportedException("Unsupported WAV encoding: " + f.Encoding);
+        }
+    }
+
+    public CSCore.WaveFormat WaveFormat { get; }
+    public bool CanSeek => true;
+    public long Length => m_reader.Length;
+
+    public long Position
+    {
+        get => m_reader.Position;
+        set => m_reader.Position = Math.Clamp(value - value % WaveFormat.BlockAlign, 0, Length);
+    }
+
+    public int Read(byte[] buffer, int offset, int count) =>
+        m_reader.Read(buffer, offset, count - count % WaveFormat.BlockAlign);
+
+    public void Dispose() => m_reader.Dispose();
+}

@@ -1,0 +1,27 @@
+// Stand-in for CSCore's playback types: ISoundOut, PlaybackState and PlaybackStoppedEventArgs.
+using System;
+
+namespace CSCore.SoundOut;
+
+public enum PlaybackState { Stopped, Playing, Paused }
+
+public interface ISoundOut : IDisposable
+{
+    float Volume { get; set; }
+    PlaybackState PlaybackState { get; }
+    IWaveSource WaveSource { get; }
+    event EventHandler<PlaybackStoppedEventArgs> Stopped;
+    void Initialize(IWaveSource source);
+    void Play();
+    void Pause();
+    void Resume();
+    void Stop();
+}
+
+public class PlaybackStoppedEventArgs : EventArgs
+{
+    public PlaybackStoppedEventArgs(Exception exception = null) => Exception = exception;
+
+    public Exception Exception { get; }
+    public bool HasError => Exception != null;
+}

@@ -1,0 +1,131 @@
+// Stand-in for CSCore's WasapiOut (the sound card): a background thread reads the source at
+// real-time pace and discards the audio.
+using System;
+using System.Diagnostics;
+using System.Threading;
+using CSCore.CoreAudioAPI;
+
+namespace CSCore.SoundOut;
+
+public class WasapiOut : ISoundOut
+{
+    readonly object m_lock = new object();
+    Thread m_thread;
+    CancellationTokenSource m_cancel;
+    volatile bool m_paused;
+
+    public MMDevice Device { get; set; }
+    public float Volume { get; set; } = 1;
+    public PlaybackState PlaybackState { get; private set; }
+    public IWaveSource WaveSource { get; private set; }
+
+    // Raised once per Play, when the source ends or Stop is called: posted to the
+    // SynchronizationContext current at Play, else raised on the playback thread.
+    public event EventHandler<PlaybackStoppedEventArgs> Stopped;
+
+    public void Initialize(IWaveSource source)
+    {
+        Stop();
+        WaveSource = source ?? throw new ArgumentNullException(nameof(source));
+    }
+
+    // Also resumes when paused.
+    public void Play()
+    {
+        lock (m_lock)
+        {
+            if (WaveSource == null)
+                throw new InvalidOperationException("Call Initialize first.");
+            m_paused = false;
+            if (PlaybackState == PlaybackState.Stopped)
+            {
+                var cancel = m_cancel = new CancellationTokenSource();
+                var (source, context) = (WaveSource, SynchronizationContext.Current);
+                m_thread = new Thread(() => Run(source, cancel, context)) { IsBackground = true, Name = "WasapiOut stand-in" };
+                m_thread.Start();
+            }
+            PlaybackState = PlaybackState.Playing;
+        }
+    }
+
+    public void Pause() => SetPaused(PlaybackState.Playing, true);
+
+    public void Resume() => SetPaused(PlaybackState.Paused, false);
+
+    // Safe from any thread; waits up to a second for the playback thread unless called from it.
+    public void Stop()
+    {
+        Thread thread;
+        lock (m_lock)
+        {
+            if (m_cancel == null)
+                return;
+            m_cancel.Cancel();
+            m_cancel = null;
+            thread = m_thread;
+            m_paused = false;
+            PlaybackState = PlaybackState.Stopped;
+        }
+        if (thread != Thread.CurrentThread)
+            thread.Join(1000);
+    }
+
+    public void Dispose() => Stop();
+
+    void SetPaused(PlaybackState from, bool paused)
+    {
+        lock (m_lock)
+        {
+            if (PlaybackState != from)
+                return;
+            m_paused = paused;
+            PlaybackState = paused ? PlaybackState.Paused : PlaybackState.Playing;
+        }
+    }
+
+    void Run(IWaveSource source, CancellationTokenSource cancel, SynchronizationContext context)
+    {
+        Exception error = null;
+        try
+        {
+            var format = source.WaveFormat;
+            var buffer = new byte[Math.Max(format.BlockAlign, format.MillisecondsToBytes(50))];
+            var clock = Stopwatch.StartNew();
+            long played = 0;
+            int read = 1;
+            while (!cancel.IsCancellationRequested && read > 0)
+            {
+                if (m_paused)
+                {
+                    clock.Stop();
+                    cancel.Token.WaitHandle.WaitOne(10);
+                    continue;
+                }
+                clock.Start();
+                read = source.Read(buffer, 0, buffer.Length);
+                played += Math.Max(read, 0);
+                long ahead = format.BytesToMilliseconds(played) - clock.ElapsedMilliseconds;
+                if (ahead > 0)
+                    cancel.Token.WaitHandle.WaitOne((int)ahead);
+            }
+        }
+        catch (Exception ex)
+        {
+            error = ex;
+        }
+        lock (m_lock)
+        {
+            if (m_cancel == cancel)
+            {
+                m_cancel = null;
+                m_paused = false;
+                PlaybackState = PlaybackState.Stopped;
+            }
+        }
+        var args = new PlaybackStoppedEventArgs(error);
+        if (context != null)
+            context.Post(_ => Stopped?.Invoke(this, args), null);
+        else
+            Stopped?.Invoke(this, args);
+    }
+}
