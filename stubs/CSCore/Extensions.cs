@@ -9,9 +9,6 @@ public static class Extensions
 
     public static IWaveSource ToWaveSource(this ISampleSource source) => new SampleToWaveSource(source, 16);
 
-    // bits: 16 for PCM or 32 for IEEE float.
-    public static IWaveSource ToWaveSource(this ISampleSource source, int bits) => new SampleToWaveSource(source, bits);
-
     public static TResult AppendSource<TInput, TResult>(this TInput input, Func<TInput, TResult> func, out TResult outputSource)
         where TInput : IAudioSource
         where TResult : IAudioSource

@@ -13,10 +13,6 @@ namespace MQTTnet.Extensions.ManagedClient
     public interface IManagedMqttClient : IDisposable
     {
         bool IsConnected { get; }
-        bool IsStarted { get; }
-        int PendingApplicationMessagesCount { get; }
-        ManagedMqttClientOptions Options { get; }
-        IMqttClient InternalClient { get; }
         event Func<MqttApplicationMessageReceivedEventArgs, Task> ApplicationMessageReceivedAsync;
         event Func<EventArgs, Task> ConnectionStateChangedAsync;
         Task StartAsync(ManagedMqttClientOptions options);
@@ -39,14 +35,9 @@ namespace MQTTnet.Extensions.ManagedClient
         readonly ManagedMqttClientOptions _options = new ManagedMqttClientOptions();
         MqttClientOptionsBuilder _clientBuilder;
 
-        public ManagedMqttClientOptionsBuilder WithClientOptions(MqttClientOptions value)
-        {
-            _options.ClientOptions = value; _clientBuilder = null; return this;
-        }
-
         public ManagedMqttClientOptionsBuilder WithClientOptions(MqttClientOptionsBuilder builder)
         {
-            _clientBuilder = builder; _options.ClientOptions = null; return this;
+            _clientBuilder = builder; return this;
         }
 
         public ManagedMqttClientOptionsBuilder WithAutoReconnectDelay(TimeSpan value)
@@ -89,8 +80,6 @@ namespace MQTTnet.Extensions.ManagedClient
         public IMqttClient InternalClient { get; }
         public ManagedMqttClientOptions Options { get; private set; }
         public bool IsConnected => InternalClient.IsConnected;
-        public bool IsStarted { get { lock (_sync) return _loop != null; } }
-        public int PendingApplicationMessagesCount { get { lock (_sync) return _messages.Count; } }
         public event Func<MqttApplicationMessageReceivedEventArgs, Task> ApplicationMessageReceivedAsync;
         public event Func<EventArgs, Task> ConnectionStateChangedAsync;
 

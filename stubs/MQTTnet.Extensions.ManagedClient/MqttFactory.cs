@@ -10,11 +10,6 @@ namespace MQTTnet
     {
         readonly MqttClientFactory _factory = new MqttClientFactory();
 
-        public IMqttClient CreateMqttClient()
-        {
-            return _factory.CreateMqttClient();
-        }
-
         public IManagedMqttClient CreateManagedMqttClient()
         {
             return new ManagedMqttClient(_factory.CreateMqttClient());

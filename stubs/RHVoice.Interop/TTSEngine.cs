@@ -29,11 +29,6 @@ namespace RHVoice.Interop
         public Gender Gender { get; set; }
         /// <summary>Language code: "SK" or "CZ".</summary>
         public string Language { get; set; }
-
-        public override string ToString()
-        {
-            return $"{Name} ({Language}, {Gender})";
-        }
     }
 
     public static class TTSEngine
@@ -52,25 +47,10 @@ namespace RHVoice.Interop
             new VoiceInfo { Name = "Alena", Gender = Gender.Female, Language = "CZ" },
         };
 
-        /// <summary>All voices (a new array each call).</summary>
-        public static VoiceInfo[] GetVoices()
-        {
-            return Array.ConvertAll(s_voices, Copy);
-        }
-
         /// <summary>The voices of one language ("SK" or "CZ", case-insensitive), male first; none for others.</summary>
         public static VoiceInfo[] GetVoices(string language)
         {
             return Array.ConvertAll(Array.FindAll(s_voices, v => string.Equals(v.Language, language, StringComparison.OrdinalIgnoreCase)), Copy);
-        }
-
-        /// <summary>Writes the speech as raw PCM (16-bit little-endian, mono, 24000 Hz); returns the bytes written.</summary>
-        public static long Speak(string text, SynthParams p, Stream output)
-        {
-            if (output == null) throw new ArgumentNullException(nameof(output));
-            byte[] pcm = Speak(text, p);
-            output.Write(pcm, 0, pcm.Length);
-            return pcm.Length;
         }
 
         /// <summary>The speech as raw PCM (16-bit little-endian, mono, 24000 Hz).</summary>
@@ -97,19 +77,6 @@ namespace RHVoice.Interop
             byte[] pcm = new byte[samples.Length * 2];
             Buffer.BlockCopy(samples, 0, pcm, 0, pcm.Length); // little-endian on all .NET targets used here
             return pcm;
-        }
-
-        /// <summary>Writes the speech as a complete WAV (RIFF) file.</summary>
-        public static void SpeakToWave(string text, SynthParams p, Stream output)
-        {
-            byte[] pcm = Speak(text, p);
-            using (BinaryWriter w = new BinaryWriter(output, Encoding.ASCII, true))
-            {
-                w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + pcm.Length); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                w.Write(16); w.Write((short)1); w.Write((short)Channels); w.Write(SampleRate);
-                w.Write(SampleRate * Channels * BitsPerSample / 8); w.Write((short)(Channels * BitsPerSample / 8)); w.Write((short)BitsPerSample);
-                w.Write(Encoding.ASCII.GetBytes("data")); w.Write(pcm.Length); w.Write(pcm);
-            }
         }
 
         static VoiceInfo Copy(VoiceInfo v)

@@ -1,5 +1,5 @@
 // Stand-in for CSCore's Core Audio device types. There is no real device list: the enumerator
-// offers one stand-in device for every flow and role.
+// offers one stand-in device for every flow.
 using System;
 using System.Collections.ObjectModel;
 
@@ -9,8 +9,6 @@ public enum DataFlow { Render, Capture, All }
 
 [Flags]
 public enum DeviceState { Active = 1, Disabled = 2, NotPresent = 4, UnPlugged = 8, All = 15 }
-
-public enum Role { Console, Multimedia, Communications }
 
 public class MMDevice
 {
@@ -31,8 +29,6 @@ public class MMDeviceEnumerator : IDisposable
 
     public MMDeviceCollection EnumAudioEndpoints(DataFlow dataFlow, DeviceState stateMask) =>
         new MMDeviceCollection((stateMask & DeviceState.Active) != 0 ? new[] { Device } : new MMDevice[0]);
-
-    public MMDevice GetDefaultAudioEndpoint(DataFlow dataFlow, Role role) => Device;
 
     public void Dispose() { }
 }

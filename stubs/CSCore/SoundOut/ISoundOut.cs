@@ -3,18 +3,15 @@ using System;
 
 namespace CSCore.SoundOut;
 
-public enum PlaybackState { Stopped, Playing, Paused }
+public enum PlaybackState { Stopped, Playing }
 
 public interface ISoundOut : IDisposable
 {
-    float Volume { get; set; }
     PlaybackState PlaybackState { get; }
     IWaveSource WaveSource { get; }
     event EventHandler<PlaybackStoppedEventArgs> Stopped;
     void Initialize(IWaveSource source);
     void Play();
-    void Pause();
-    void Resume();
     void Stop();
 }
 
@@ -23,5 +20,4 @@ public class PlaybackStoppedEventArgs : EventArgs
     public PlaybackStoppedEventArgs(Exception exception = null) => Exception = exception;
 
     public Exception Exception { get; }
-    public bool HasError => Exception != null;
 }

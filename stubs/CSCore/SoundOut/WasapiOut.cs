@@ -12,10 +12,8 @@ public class WasapiOut : ISoundOut
     readonly object m_lock = new object();
     Thread m_thread;
     CancellationTokenSource m_cancel;
-    volatile bool m_paused;
 
     public MMDevice Device { get; set; }
-    public float Volume { get; set; } = 1;
     public PlaybackState PlaybackState { get; private set; }
     public IWaveSource WaveSource { get; private set; }
 
@@ -29,14 +27,12 @@ public class WasapiOut : ISoundOut
         WaveSource = source ?? throw new ArgumentNullException(nameof(source));
     }
 
-    // Also resumes when paused.
     public void Play()
     {
         lock (m_lock)
         {
             if (WaveSource == null)
                 throw new InvalidOperationException("Call Initialize first.");
-            m_paused = false;
             if (PlaybackState == PlaybackState.Stopped)
             {
                 var cancel = m_cancel = new CancellationTokenSource();
@@ -47,10 +43,6 @@ public class WasapiOut : ISoundOut
             PlaybackState = PlaybackState.Playing;
         }
     }
-
-    public void Pause() => SetPaused(PlaybackState.Playing, true);
-
-    public void Resume() => SetPaused(PlaybackState.Paused, false);
 
     // Safe from any thread; waits up to a second for the playback thread unless called from it.
     public void Stop()
@@ -63,7 +55,6 @@ public class WasapiOut : ISoundOut
             m_cancel.Cancel();
             m_cancel = null;
             thread = m_thread;
-            m_paused = false;
             PlaybackState = PlaybackState.Stopped;
         }
         if (thread != Thread.CurrentThread)
@@ -71,17 +62,6 @@ public class WasapiOut : ISoundOut
     }
 
     public void Dispose() => Stop();
-
-    void SetPaused(PlaybackState from, bool paused)
-    {
-        lock (m_lock)
-        {
-            if (PlaybackState != from)
-                return;
-            m_paused = paused;
-            PlaybackState = paused ? PlaybackState.Paused : PlaybackState.Playing;
-        }
-    }
 
     void Run(IWaveSource source, CancellationTokenSource cancel, SynchronizationContext context)
     {
@@ -95,13 +75,6 @@ public class WasapiOut : ISoundOut
             int read = 1;
             while (!cancel.IsCancellationRequested && read > 0)
             {
-                if (m_paused)
-                {
-                    clock.Stop();
-                    cancel.Token.WaitHandle.WaitOne(10);
-                    continue;
-                }
-                clock.Start();
                 read = source.Read(buffer, 0, buffer.Length);
                 played += Math.Max(read, 0);
                 long ahead = format.BytesToMilliseconds(played) - clock.ElapsedMilliseconds;
@@ -118,7 +91,6 @@ public class WasapiOut : ISoundOut
             if (m_cancel == cancel)
             {
                 m_cancel = null;
-                m_paused = false;
                 PlaybackState = PlaybackState.Stopped;
             }
         }
