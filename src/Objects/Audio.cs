@@ -90,13 +90,14 @@ namespace Rozhlas.Objects.Mixer
         }
 
         /// <summary>
-        /// Stops at once and raises the end of the item; nothing more of the object plays.
+        /// Stops at once and raises the end of the item; nothing more of the object plays, also
+        /// when called while the end of an item is being raised.
         /// </summary>
         public void Stop()
         {
+            m_generation++;
             if (!IsPlaying)
                 return;
-            m_generation++;
             Close();
             PlayChanged?.Invoke(this, new PlayEventArgs(false));
         }
@@ -152,17 +153,19 @@ namespace Rozhlas.Objects.Mixer
                 return;
             Close();
             PlayChanged?.Invoke(this, new PlayEventArgs(false));
-            if (generation != m_generation)
-                return;
 
             var playObject = PlayParams.Object;
             var setting = m_group.Setting;
             try
             {
-                if (playObject.IsNextToPlay(setting))
-                    Start(playObject.GetNextToPlay(setting));
-                else if (PlayParams.Setting.HasFlag(PlaySetting.LoopEnabled))
-                    Start(playObject.GetFirstToPlay(setting));
+                // A handler of the end that stopped the output ends the whole play.
+                if (generation == m_generation)
+                {
+                    if (playObject.IsNextToPlay(setting))
+                        Start(playObject.GetNextToPlay(setting));
+                    else if (PlayParams.Setting.HasFlag(PlaySetting.LoopEnabled))
+                        Start(playObject.GetFirstToPlay(setting));
+                }
             }
             catch (Exception ex)
             {

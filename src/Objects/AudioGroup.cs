@@ -72,14 +72,19 @@ namespace Rozhlas.Objects
         public bool LinkPlay(Window parent, IPlayListObject playObject, PlaySetting setting, PlaySetting stopSetting, bool markStarted)
         {
             StopLink(stopSetting);
-            SetRelay(playObject.Zone);
-            if (!Link.Play(parent, playObject, setting))
-            {
-                SetRelay(0);
-                return false;
-            }
             WasLinkStarted |= markStarted;
-            return true;
+            SetRelay(playObject.Zone);
+            bool started = false;
+            try
+            {
+                started = Link.Play(parent, playObject, setting);
+            }
+            finally
+            {
+                if (!started)
+                    SetRelay(0);
+            }
+            return started;
         }
 
         public void StopLink(PlaySetting setting)
