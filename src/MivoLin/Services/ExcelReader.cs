@@ -125,10 +125,6 @@ namespace MivoLin.Services
                                 {
                                     do
                                     {
-                                        if (columnIndex == 0)
-                                        {
-                                            break;
-                                        }
                                         SetValue(item, columnIndex, String.Empty);
                                         columnIndex++;
                                     }
