@@ -12,11 +12,12 @@ namespace Rozhlas.Tests
 {
     public class ScheduleTests : IDisposable
     {
-        readonly string m_dir = Path.Combine(Path.GetTempPath(), "rozhlas-" + Guid.NewGuid().ToString("N"));
+        readonly TestFiles m_files = new TestFiles();
+        readonly string m_dir;
 
-        public ScheduleTests() { Directory.CreateDirectory(m_dir); }
+        public ScheduleTests() { m_dir = m_files.Path(string.Empty); }
 
-        public void Dispose() { Directory.Delete(m_dir, true); }
+        public void Dispose() { m_files.Dispose(); }
 
         [Fact]
         public void PlaylistDueNowPlaysOnce()

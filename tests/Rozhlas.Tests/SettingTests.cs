@@ -10,11 +10,12 @@ namespace Rozhlas.Tests
 {
     public class SettingTests : IDisposable
     {
-        readonly string m_dir = Path.Combine(Path.GetTempPath(), "rozhlas-" + Guid.NewGuid().ToString("N"));
+        readonly TestFiles m_files = new TestFiles();
+        readonly string m_dir;
 
-        public SettingTests() { Directory.CreateDirectory(m_dir); }
+        public SettingTests() { m_dir = m_files.Path(string.Empty); }
 
-        public void Dispose() { Directory.Delete(m_dir, true); }
+        public void Dispose() { m_files.Dispose(); }
 
         [Fact]
         public void ExportedSettingsImportTheSame()
