@@ -217,7 +217,7 @@ namespace Rozhlas.Objects
                     {
                         var ptime = new TimeSpan(PlayTime.Hour, PlayTime.Minute, 0);
                         var ntime = new TimeSpan(dtn.Hour, dtn.Minute, dtn.Second);
-                        if (ntime.Subtract(ptime).TotalSeconds >= 0 && ntime.Subtract(ptime).TotalSeconds <= 2 && dtn.Subtract(m_lastPlayTime).TotalSeconds > 2)
+                        if (ntime.Subtract(ptime).TotalSeconds >= 0 && ntime.Subtract(ptime).TotalSeconds <= 2 && dtn.Subtract(m_lastPlayTime).TotalSeconds > 3)
                         {
                             m_lastPlayTime = dtn;
                             return true;

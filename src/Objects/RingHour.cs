@@ -59,7 +59,7 @@ namespace Rozhlas.Objects
 
         /// <summary>
         /// Meant to be polled about once a second: it fires when now is 0 to 2 seconds past the
-        /// start or end time, and the 2-second guard on m_lastPlayTime keeps one poll window from
+        /// start or end time (three seconds of real time), and the 3-second guard on m_lastPlayTime keeps one poll window from
         /// firing twice. Returns null when disabled or not due; start wins if both times are equal.
         /// </summary>
         public MessageItem IsReadyToPlay()
@@ -68,12 +68,12 @@ namespace Rozhlas.Objects
             {
                 var dt = DateTime.Now;
                 var ts = new TimeSpan(dt.Hour, dt.Minute, dt.Second);
-                if (ts.Subtract(PlayTimeStart).TotalSeconds >= 0 && ts.Subtract(PlayTimeStart).TotalSeconds <= 2 && dt.Subtract(m_lastPlayTime).TotalSeconds > 2)
+                if (ts.Subtract(PlayTimeStart).TotalSeconds >= 0 && ts.Subtract(PlayTimeStart).TotalSeconds <= 2 && dt.Subtract(m_lastPlayTime).TotalSeconds > 3)
                 {
                     m_lastPlayTime = dt;
                     return new MessageItem() { Name = Resource.GResource.RingBefore, FilePath = RingBefore };
                 }
-                if (ts.Subtract(PlayTimeEnd).TotalSeconds >= 0 && ts.Subtract(PlayTimeEnd).TotalSeconds <= 2 && dt.Subtract(m_lastPlayTime).TotalSeconds > 2)
+                if (ts.Subtract(PlayTimeEnd).TotalSeconds >= 0 && ts.Subtract(PlayTimeEnd).TotalSeconds <= 2 && dt.Subtract(m_lastPlayTime).TotalSeconds > 3)
                 {
                     m_lastPlayTime = dt;
                     return new MessageItem() { Name = Resource.GResource.RingAfter, FilePath = RingAfter };

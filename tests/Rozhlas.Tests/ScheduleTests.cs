@@ -28,11 +28,24 @@ namespace Rozhlas.Tests
             Assert.False(item.IsReadyToPlay());
         }
 
-        [Fact]
-        public void WeekdayPlaylistPlaysOnlyOnSelectedDays()
+        // Polls once a second through a due window and a second past it, as the main window's timer does.
+        static T[] DuePolled<T>(Func<T> poll)
         {
-            // Weekday mode compares hh:mm:00 with now, so it is due only in the first 2 s of a minute.
-            while (DateTime.Now.Second > 1)
+            var due = new System.Collections.Generic.List<T>();
+            for (var i = 0; i < 4; i++, Thread.Sleep(1000))
+            {
+                var result = poll();
+                if (!Equals(result, default(T)))
+                    due.Add(result);
+            }
+            return due.ToArray();
+        }
+
+        [Fact]
+        public void WeekdayPlaylistPlaysOnceOnlyOnSelectedDays()
+        {
+            // Weekday mode compares hh:mm:00 with now, so it is due only in the first seconds of a minute.
+            while (DateTime.Now.Second != 0)
                 Thread.Sleep(1000 - DateTime.Now.Millisecond);
             var today = new bool[7];
             today[((int)DateTime.Now.DayOfWeek + 6) % 7] = true;
@@ -41,15 +54,14 @@ namespace Rozhlas.Tests
             var onOtherDays = new PlayListItem() { PlayTime = DateTime.Now };
             onOtherDays.SetDays(today.Select(d => !d).ToArray());
 
-            Assert.True(onToday.IsReadyToPlay());
-            Assert.False(onOtherDays.IsReadyToPlay());
+            Assert.Single(DuePolled(() => { Assert.False(onOtherDays.IsReadyToPlay()); return onToday.IsReadyToPlay(); }));
         }
 
         [Theory]
         [InlineData(true, 0, -3600, "before.mp3")]
         [InlineData(true, -3600, 0, "after.mp3")]
         [InlineData(false, 0, -3600, null)]
-        public void RingHourRingsAtStartAndEnd(bool enabled, int startFromNow, int endFromNow, string expected)
+        public void RingHourRingsOnceAtStartAndEnd(bool enabled, int startFromNow, int endFromNow, string expected)
         {
             var now = DateTime.Now.TimeOfDay;
             now = new TimeSpan(now.Hours, now.Minutes, now.Seconds);
@@ -62,7 +74,7 @@ namespace Rozhlas.Tests
                 PlayTimeEnd = now.Add(TimeSpan.FromSeconds(endFromNow)),
             };
 
-            Assert.Equal(expected, hour.IsReadyToPlay()?.FilePath);
+            Assert.Equal(expected == null ? new string[0] : new[] { expected }, DuePolled(() => hour.IsReadyToPlay()?.FilePath));
         }
 
         [Fact]
