@@ -234,7 +234,10 @@ namespace Rozhlas
 
         private void m2_Unchecked(object sender, RoutedEventArgs e)
         {
-
+            m_recordItem.SetSignature(s1.IsChecked.Value,
+                                           m1.IsChecked.Value,
+                                           s2.IsChecked.Value,
+                                           m2.IsChecked.Value);
         }
 
         private void fileAfter_Click(object sender, RoutedEventArgs e)

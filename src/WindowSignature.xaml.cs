@@ -38,10 +38,12 @@ namespace Rozhlas
             // loaded.
             StopPlay();
    
-            s1.IsChecked = m_item.IsSignatureBeforeBySetting;
-            m1.IsChecked = m_item.IsSignatureBeforeByFile;
-            s2.IsChecked = m_item.IsSignatureAfterBySetting;
-            m2.IsChecked = m_item.IsSignatureAfterByFile;
+            // Each tick saves all four boxes into the item, so its flags are read before the first.
+            bool[] signature = { m_item.IsSignatureBeforeBySetting, m_item.IsSignatureBeforeByFile, m_item.IsSignatureAfterBySetting, m_item.IsSignatureAfterByFile };
+            s1.IsChecked = signature[0];
+            m1.IsChecked = signature[1];
+            s2.IsChecked = signature[2];
+            m2.IsChecked = signature[3];
         }
 
         protected override void OnClosing(CancelEventArgs e)
@@ -171,7 +173,7 @@ namespace Rozhlas
 
         private void m2_Unchecked(object sender, RoutedEventArgs e)
         {
-
+            m_item.SetSignature(s1.IsChecked.Value, m1.IsChecked.Value, s2.IsChecked.Value, m2.IsChecked.Value);
         }
 
         private void fileAfter_Click(object sender, RoutedEventArgs e)
