@@ -32,7 +32,6 @@ namespace Rozhlas
         /// The open warning or service window; while it is open it answers the broker itself.
         /// </summary>
         private Window m_remoteWindow;
-        private DateTime m_start = DateTime.Now;
         private bool m_demoEnded;
 
         public MainWindow()
@@ -144,7 +143,7 @@ namespace Rozhlas
                 LogMonitor.Log(typeof(MainWindow), ex.Message);
             }
 
-            if (m_licence.IsDemo && DateTime.Now - m_start > m_licence.DemoLength)
+            if (m_licence.IsDemo && m_licence.DemoLength == TimeSpan.Zero)
             {
                 m_timer.Stop();
                 Utils.DlgError(this, GResource.DemoEnding);

@@ -5,7 +5,8 @@ using System.Text;
 namespace Rozhlas.Objects
 {
     /// <summary>
-    /// The program runs as a demo until a licence key validates; a demo run lasts DemoLength.
+    /// The program runs as a demo until a licence key validates; a demo run lasts 30 minutes
+    /// from the licence's creation, and DemoLength is the time of it that is left.
     /// The vendor's key scheme is not part of these sources, so no key validates here and the
     /// program stays in demo.
     /// </summary>
@@ -20,7 +21,20 @@ namespace Rozhlas.Objects
 
         public string Key { get; private set; }
 
-        public TimeSpan DemoLength { get; } = TimeSpan.FromMinutes(30);
+        /// <summary>
+        /// Counted on a clock that only runs forward, so setting the system clock back doesn't
+        /// lengthen the demo; never below zero.
+        /// </summary>
+        public TimeSpan DemoLength
+        {
+            get
+            {
+                var left = TimeSpan.FromMinutes(30) - m_demo.Elapsed;
+                return left > TimeSpan.Zero ? left : TimeSpan.Zero;
+            }
+        }
+
+        readonly System.Diagnostics.Stopwatch m_demo = System.Diagnostics.Stopwatch.StartNew();
 
         /// <summary>
         /// Identifies this installation (machine and user) for the registration.

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using MivoLin.Services;
 using Rozhlas.Objects;
 using Rozhlas.Resource;
@@ -91,15 +92,18 @@ namespace Rozhlas.Tests
         }
 
         [Fact]
-        public void NewLicenceIsDemoAndNoKeyValidates()
+        public void DemoTimeLeftGoesDownAndNoKeyValidates()
         {
             var licence = new Licence();
+            var left = licence.DemoLength;
             Assert.True(licence.IsDemo);
-            Assert.True(licence.DemoLength > TimeSpan.Zero);
+            Assert.True(left > TimeSpan.Zero && left <= TimeSpan.FromMinutes(30));
 
+            Thread.Sleep(50);
             licence.ValidateKey("ABCD-1234");
 
             Assert.True(licence.IsDemo);
+            Assert.True(licence.DemoLength < left);
         }
 
         [Fact]
