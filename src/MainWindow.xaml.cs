@@ -348,6 +348,11 @@ namespace Rozhlas
         {
             try
             {
+                if (SelectedPlayList != null && !SelectedPlayList.IsAnyZone(m_setting))
+                {
+                    Utils.DlgError(this, GResource.ErrorNoZoneSelected);
+                    return;
+                }
                 if (SelectedPlayList != null && Utils.DlgYesNo(this, GResource.QuestionPlayPlayList))
                 {
                     Utils.DlgCountdown(this, GResource.PlayToLinkStartsIn, m_setting.PlayToLinkStarstIn);

@@ -276,7 +276,8 @@ namespace Rozhlas.Objects.Mixer
 
         public TimeSpan Left
         {
-            get { return m_length > 0 ? TimeSpan.FromSeconds((double)(m_length - m_frame) / WaveFormat.SampleRate) : TimeSpan.Zero; }
+            // A whole item counts down what its source has left; a live recording has no length.
+            get { return TimeSpan.FromSeconds((double)(m_length > 0 ? m_length - m_frame : (m_source.Length - m_source.Position) / m_channels) / WaveFormat.SampleRate); }
         }
 
         public int Read(float[] buffer, int offset, int count)

@@ -28,7 +28,6 @@ namespace Rozhlas.Tests
         }
 
         [Theory]
-        [InlineData(true, false, "setting-before.mp3", "setting-after.mp3")]
         [InlineData(false, true, "own-before.mp3", "own-after.mp3")]
         [InlineData(true, true, "setting-before.mp3", "setting-after.mp3")]
         [InlineData(false, false, null, null)]

@@ -27,6 +27,44 @@ namespace Rozhlas.Tests
         }
 
         [Fact]
+        public void CopyIsASeparatePlaylistWithTheSameContent()
+        {
+            var item = new PlayListItem() { Name = "list", PlayTime = new DateTime(2025, 3, 4, 7, 30, 0), Zone = 5, SignatureFilePathAfter = "own.mp3" };
+            item.SetDays(new[] { true, false, true, false, false, false, false });
+            item.SetSignature(true, false, false, true);
+            item.Add("one", "one.mp3");
+            item.Add("two", "two.mp3;00:00:01.000;00:00:02.000;0.5");
+
+            var copy = (PlayListItem)item.Copy();
+            copy.Add("three", "three.mp3");
+
+            Assert.Equal((item.Name, item.PlayTime, item.Days, item.Zone, item.SignatureBefore, item.SignatureAfter, item.SignatureFilePathAfter),
+                (copy.Name, copy.PlayTime, copy.Days, copy.Zone, copy.SignatureBefore, copy.SignatureAfter, copy.SignatureFilePathAfter));
+            Assert.Equal(item.Items.Select(m => (m.Name, m.FilePath, copy, m.Order)), copy.Items.Take(2).Select(m => (m.Name, m.FilePath, m.Parent, m.Order)));
+            Assert.Empty(copy.Items.Intersect(item.Items));
+            Assert.Equal(2, item.Items.Count);
+        }
+
+        [Fact]
+        public void MovedAndDeletedAnnouncementsKeepTheirOrder()
+        {
+            var item = new PlayListItem();
+            foreach (var name in new[] { "a", "b", "c" })
+                item.Add(name, name + ".mp3");
+
+            // As the main window's down button: swap Order with the neighbour, then sort.
+            var b = item.Items[1];
+            item.Items[2].Order = 1;
+            b.Order = 2;
+            item.OrderItems();
+            item.Remove(item.Items[0]);
+            item.OrderItems();
+
+            Assert.Equal(new[] { ("c", 0), ("b", 1) }, item.Items.Select(m => (m.Name, m.Order)));
+            Assert.Equal("c.mp3", item.GetFirstToPlay(new Setting()).FilePath);
+        }
+
+        [Fact]
         public void SavedPlaylistsLoadTheSame()
         {
             var list = new PlayList();

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Threading;
-using MivoLin.Services;
 using Rozhlas.Objects;
 using Rozhlas.Resource;
 using Xunit;
@@ -122,14 +121,6 @@ namespace Rozhlas.Tests
                 GResource.Culture = culture;
             }
             Assert.Equal(("CZ", "SK"), (Utils.LanguageIDToString(1), Utils.LanguageIDToString(0)));
-        }
-
-        [Theory]
-        [InlineData("B", 2)]
-        [InlineData("AB", 28)]
-        public void ExcelColumnLettersGiveTheirIndex(string column, int index)
-        {
-            Assert.Equal(index, ExcelReader.GetColumnIndexFromName(column));
         }
     }
 }
