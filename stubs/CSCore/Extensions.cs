@@ -20,8 +20,6 @@ public static class Extensions
     public static void SetPosition(this IAudioSource source, TimeSpan position) =>
         source.Position = source.WaveFormat.MillisecondsToBytes(position.TotalMilliseconds) / ElementSize(source);
 
-    public static TimeSpan GetPosition(this IAudioSource source) => ToTime(source, source.Position);
-
     public static TimeSpan GetLength(this IAudioSource source) => ToTime(source, source.Length);
 
     static TimeSpan ToTime(IAudioSource source, long elements) =>

@@ -6,7 +6,6 @@ namespace CSCore;
 // Position and Length count elements: bytes for IWaveSource, float samples for ISampleSource.
 public interface IAudioSource : IDisposable
 {
-    bool CanSeek { get; }
     WaveFormat WaveFormat { get; }
     long Position { get; set; }
     long Length { get; }

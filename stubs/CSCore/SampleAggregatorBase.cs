@@ -9,7 +9,6 @@ public abstract class SampleAggregatorBase : ISampleSource
         BaseSource = source ?? throw new ArgumentNullException(nameof(source));
 
     public ISampleSource BaseSource { get; }
-    public bool CanSeek => BaseSource.CanSeek;
     public WaveFormat WaveFormat => BaseSource.WaveFormat;
     public long Length => BaseSource.Length;
     public long Position { get => BaseSource.Position; set => BaseSource.Position = value; }

@@ -23,7 +23,6 @@ internal class WaveToSampleSource : ISampleSource
     }
 
     public WaveFormat WaveFormat { get; }
-    public bool CanSeek => m_source.CanSeek;
     public long Length => m_source.Length / m_size;
     public long Position { get => m_source.Position / m_size; set => m_source.Position = value * m_size; }
 
@@ -66,7 +65,6 @@ internal class SampleToWaveSource : IWaveSource
     }
 
     public WaveFormat WaveFormat { get; }
-    public bool CanSeek => m_source.CanSeek;
     public long Length => m_source.Length * m_size;
     public long Position { get => m_source.Position * m_size; set => m_source.Position = value / m_size; }
 

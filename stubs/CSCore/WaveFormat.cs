@@ -7,8 +7,6 @@ public enum AudioEncoding { Pcm = 1, IeeeFloat = 3 }
 
 public class WaveFormat
 {
-    public WaveFormat() : this(44100, 16, 2) { }
-
     // 32 bits means IEEE float; other sizes are integer PCM.
     public WaveFormat(int sampleRate, int bits, int channels)
         : this(sampleRate, bits, channels, bits == 32 ? AudioEncoding.IeeeFloat : AudioEncoding.Pcm) { }

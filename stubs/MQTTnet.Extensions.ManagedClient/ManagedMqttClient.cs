@@ -138,7 +138,7 @@ namespace MQTTnet.Extensions.ManagedClient
 
         async Task RunAsync(CancellationToken ct)
         {
-            bool subscribeAll = true;
+            bool subscribeAll = true, connecting = false;
             while (!ct.IsCancellationRequested)
             {
                 try
@@ -146,7 +146,9 @@ namespace MQTTnet.Extensions.ManagedClient
                     if (!InternalClient.IsConnected)
                     {
                         await ReportStateAsync().ConfigureAwait(false);
+                        connecting = true;
                         await InternalClient.ConnectAsync(Options.ClientOptions, ct).ConfigureAwait(false);
+                        connecting = false;
                         subscribeAll = true;
                         await ReportStateAsync().ConfigureAwait(false);
                     }
@@ -161,11 +163,13 @@ namespace MQTTnet.Extensions.ManagedClient
                 }
                 catch (Exception)
                 {
-                    // Connect failed or the connection was lost mid-operation (a failure while still connected
-                    // is retried after the check interval).
+                    // Connect failed (waits the reconnect delay) or the connection was lost mid-operation (retried at
+                    // once; a failure while still connected is retried after the check interval).
                     bool connected = InternalClient.IsConnected;
                     await ReportStateAsync().ConfigureAwait(false);
-                    try { await Task.Delay(connected ? Options.ConnectionCheckInterval : Options.AutoReconnectDelay, ct).ConfigureAwait(false); }
+                    TimeSpan delay = connecting ? Options.AutoReconnectDelay : connected ? Options.ConnectionCheckInterval : TimeSpan.Zero;
+                    connecting = false;
+                    try { await Task.Delay(delay, ct).ConfigureAwait(false); }
                     catch (OperationCanceledException) { break; }
                 }
             }

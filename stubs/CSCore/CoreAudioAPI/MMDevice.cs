@@ -5,10 +5,10 @@ using System.Collections.ObjectModel;
 
 namespace CSCore.CoreAudioAPI;
 
-public enum DataFlow { Render, Capture, All }
+public enum DataFlow { Render }
 
 [Flags]
-public enum DeviceState { Active = 1, Disabled = 2, NotPresent = 4, UnPlugged = 8, All = 15 }
+public enum DeviceState { Active = 1 }
 
 public class MMDevice
 {

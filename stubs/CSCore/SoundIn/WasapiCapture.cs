@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace CSCore.SoundIn;
 
-public class WasapiCapture : ISoundIn
+public class WasapiCapture : ISoundIn, IDisposable
 {
     readonly object m_lock = new object();
     Thread m_thread;
@@ -64,7 +64,7 @@ public class WasapiCapture : ISoundIn
             int count = (int)(due - sent);
             sent = due;
             if (count > 0)
-                DataAvailable?.Invoke(this, new DataAvailableEventArgs(new byte[count], 0, count, format));
+                DataAvailable?.Invoke(this, new DataAvailableEventArgs(new byte[count], 0, count));
         }
     }
 }

@@ -14,8 +14,8 @@ public class WasapiOut : ISoundOut
     CancellationTokenSource m_cancel;
 
     public MMDevice Device { get; set; }
-    public PlaybackState PlaybackState { get; private set; }
-    public IWaveSource WaveSource { get; private set; }
+    PlaybackState PlaybackState { get; set; }
+    IWaveSource WaveSource { get; set; }
 
     // Raised once per Play, when the source ends or Stop is called: posted to the
     // SynchronizationContext current at Play, else raised on the playback thread.
@@ -65,7 +65,6 @@ public class WasapiOut : ISoundOut
 
     void Run(IWaveSource source, CancellationTokenSource cancel, SynchronizationContext context)
     {
-        Exception error = null;
         try
         {
             var format = source.WaveFormat;
@@ -82,9 +81,9 @@ public class WasapiOut : ISoundOut
                     cancel.Token.WaitHandle.WaitOne((int)ahead);
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            error = ex;
+            // A failing source ends the play.
         }
         lock (m_lock)
         {
@@ -94,7 +93,7 @@ public class WasapiOut : ISoundOut
                 PlaybackState = PlaybackState.Stopped;
             }
         }
-        var args = new PlaybackStoppedEventArgs(error);
+        var args = new PlaybackStoppedEventArgs();
         if (context != null)
             context.Post(_ => Stopped?.Invoke(this, args), null);
         else

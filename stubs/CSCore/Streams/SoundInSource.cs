@@ -19,7 +19,6 @@ public class SoundInSource : IWaveSource
     public event EventHandler<DataAvailableEventArgs> DataAvailable;
 
     public WaveFormat WaveFormat => m_soundIn.WaveFormat;
-    public bool CanSeek => false;
     public long Length => 0;
     public long Position { get => 0; set => throw new NotSupportedException(); }
 

@@ -16,8 +16,7 @@ public class WriteableBufferingSource : IWaveSource
     }
 
     public WaveFormat WaveFormat { get; }
-    public bool FillWithZeros { get; set; } = true;
-    public bool CanSeek => false;
+    public bool FillWithZeros { get; } = true;
     public long Length => 0;
     public long Position { get => 0; set => throw new NotSupportedException(); }
 

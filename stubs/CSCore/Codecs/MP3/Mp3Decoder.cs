@@ -21,7 +21,6 @@ public class Mp3Decoder : IWaveSource
     }
 
     public WaveFormat WaveFormat { get; }
-    public bool CanSeek => true;
     // NLayer counts bytes of float output.
     public long Length => m_file.Length;
 

@@ -11,19 +11,23 @@ public class WaveFileReader : IWaveSource
     public WaveFileReader(string path)
     {
         m_reader = new NAudio.Wave.WaveFileReader(path);
-        var f = m_reader.WaveFormat is WaveFormatExtensible ext ? ext.ToStandardWaveFormat() : m_reader.WaveFormat;
-        if (f.Encoding == WaveFormatEncoding.Pcm || f.Encoding == WaveFormatEncoding.IeeeFloat && f.BitsPerSample == 32)
+        var f = m_reader.WaveFormat;
+        var encoding = f.Encoding;
+        // An extensible header names its format in the first two bytes of the SubFormat GUID, which follows
+        // the valid bits (2 bytes) and the channel mask (4 bytes) in the extra data.
+        if (encoding == WaveFormatEncoding.Extensible && f is WaveFormatExtraData extra && f.ExtraSize >= 22)
+            encoding = (WaveFormatEncoding)BitConverter.ToUInt16(extra.ExtraData, 6);
+        if (encoding == WaveFormatEncoding.Pcm || encoding == WaveFormatEncoding.IeeeFloat && f.BitsPerSample == 32)
             WaveFormat = new CSCore.WaveFormat(f.SampleRate, f.BitsPerSample, f.Channels,
-                f.Encoding == WaveFormatEncoding.Pcm ? AudioEncoding.Pcm : AudioEncoding.IeeeFloat);
+                encoding == WaveFormatEncoding.Pcm ? AudioEncoding.Pcm : AudioEncoding.IeeeFloat);
         else
         {
             m_reader.Dispose();
-            throw new NotSupportedException("Unsupported WAV encoding: " + f.Encoding);
+            throw new NotSupportedException("Unsupported WAV encoding: " + encoding);
         }
     }
 
     public CSCore.WaveFormat WaveFormat { get; }
-    public bool CanSeek => true;
     public long Length => m_reader.Length;
 
     public long Position

@@ -19,7 +19,6 @@ public class DmoCompressorEffect : IWaveSource
     public float Threshold { get; set; } = -20;
 
     public WaveFormat WaveFormat => m_source.WaveFormat;
-    public bool CanSeek => m_source.CanSeek;
     public long Length => m_source.Length;
     public long Position { get => m_source.Position; set => m_source.Position = value; }
 
