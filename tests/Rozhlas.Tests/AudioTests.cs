@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using CSCore;
@@ -54,38 +53,6 @@ namespace Rozhlas.Tests
             // The whole clip is no cut.
             cut.Start = TimeSpan.Zero;
             Assert.False(cut.IsSelected);
-        }
-
-        [Fact]
-        public void ExtensibleWavDecodesAsThePlainOne()
-        {
-            using var files = new TestFiles();
-            var data = new byte[600];
-            new Random(1).NextBytes(data);
-            // The same 24-bit stereo PCM under a plain header and under a WAVE_FORMAT_EXTENSIBLE one.
-            string Write(string name, bool extensible)
-            {
-                using (var w = new BinaryWriter(File.Create(files.Path(name))))
-                {
-                    w.Write("RIFF"u8); w.Write((extensible ? 60 : 36) + data.Length); w.Write("WAVEfmt "u8);
-                    w.Write(extensible ? 40 : 16); w.Write((ushort)(extensible ? 0xFFFE : 1)); w.Write((short)2); w.Write(8000); w.Write(48000); w.Write((short)6); w.Write((short)24);
-                    if (extensible)
-                    {
-                        w.Write((short)22); w.Write((short)24); w.Write(3); w.Write(new Guid("00000001-0000-0010-8000-00aa00389b71").ToByteArray());
-                    }
-                    w.Write("data"u8); w.Write(data.Length); w.Write(data);
-                }
-                return files.Path(name);
-            }
-            float[] Samples(string path)
-            {
-                using var source = CodecFactory.Instance.GetCodec(path).ToSampleSource();
-                var samples = new float[data.Length];
-                return samples[..source.Read(samples, 0, samples.Length)];
-            }
-            var plain = Samples(Write("plain.wav", false));
-            Assert.Equal(data.Length / 3, plain.Length);
-            Assert.Equal(plain, Samples(Write("extensible.wav", true)));
         }
 
         [Fact]

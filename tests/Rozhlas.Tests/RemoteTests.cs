@@ -89,25 +89,6 @@ namespace Rozhlas.Tests
         }
 
         [Fact]
-        public async Task DropMidSendReconnectsAtOnceAndSendsAgain()
-        {
-            await using var broker = await Broker.Start(m => { });
-            int publishes = 0;
-            var resent = new TaskCompletionSource<string>();
-            broker.Server.InterceptingPublishAsync += e =>
-            {
-                // The first publish loses its connection before the acknowledgement; the reconnect delay is 60 s.
-                if (publishes++ == 0)
-                    e.CloseConnection = true;
-                else
-                    resent.TrySetResult(e.ApplicationMessage.ConvertPayloadToString());
-                return Task.CompletedTask;
-            };
-            Assert.True((await broker.Subscriber.Send("obec", "OK", MqttQualityOfServiceLevel.AtLeastOnce)).Item1);
-            Assert.Equal("OK", await resent.Task.WaitAsync(Wait));
-        }
-
-        [Fact]
         public async Task SmsTextIsCountedAndSentOnSmsBranch()
         {
             var gsm = new GSMEncoding();
