@@ -129,6 +129,8 @@ namespace Rozhlas
                 return;
             }
 
+            // The old play's end handler deletes the preview file, so it ends before the new one is written.
+            m_audio.Speaker.Stop();
             if (Synth())
             {
                 m_name = button.Name;

@@ -725,8 +725,8 @@ namespace Rozhlas
                                 break;
                             }
                     // A file is removed from the delete list on its first match against the
-                    // playlist item, the fixed references, or the playlist's signatures. break
-                    // then moves on to the next file.
+                    // playlist item, the fixed references, or the playlist's signatures.
+                    // continue then moves on to the next file.
                     foreach (var item in m_playList.Items)
                         foreach (var item2 in item.Items)
                             for (int i = 0; i < files.Count; i++)
@@ -735,7 +735,7 @@ namespace Rozhlas
                                 {
                                     files.RemoveAt(i);
                                     i--;
-                                    break;
+                                    continue;
                                 }
                                 foreach (var item3 in li)
                                     if (files[i].ToLower() == item3.FilePath.ToLower())
@@ -749,14 +749,14 @@ namespace Rozhlas
                                 {
                                     files.RemoveAt(i);
                                     i--;
-                                    break;
+                                    continue;
                                 }
 
                                 if (files[i].ToLower() == (new MessageFile(item.SignatureFilePathAfter)).FilePath.ToLower())
                                 {
                                     files.RemoveAt(i);
                                     i--;
-                                    break;
+                                    continue;
                                 }
                             }
 
