@@ -59,8 +59,9 @@ namespace Rozhlas.Objects
 
         /// <summary>
         /// Meant to be polled about once a second: it fires when now is 0 to 2 seconds past the
-        /// start or end time (three seconds of real time), and the 3-second guard on m_lastPlayTime keeps one poll window from
-        /// firing twice. Returns null when disabled or not due; start wins if both times are equal.
+        /// start or end time (three seconds of real time), and the 3-second guard on m_lastPlayTime
+        /// keeps one poll window from firing twice. Returns null when disabled or not due; start
+        /// wins if both times are equal.
         /// </summary>
         public MessageItem IsReadyToPlay()
         {
