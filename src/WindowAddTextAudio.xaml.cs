@@ -166,7 +166,12 @@ namespace Rozhlas
                     File.Move(fn, m_tempFile);
                     m_audio.SpeekToMP3(text, m_syntVoiceSetting.GetParams(), m_tempFile);
                 }
-                catch { }
+                catch (System.Exception exc)
+                {
+                    w.Close();
+                    Utils.DlgError(this, exc);
+                    return false;
+                }
                 w.Close();
 
                 return true;
@@ -203,7 +208,7 @@ namespace Rozhlas
                 // get all paragraphs in the document
                 foreach (Paragraph paragraph in wordDoc.MainDocumentPart.Document.Body.Descendants<Paragraph>()){
                     
-                    docText.Append(paragraph.InnerText);
+                    docText.AppendLine(paragraph.InnerText);
                 }
             }
 
@@ -220,19 +225,25 @@ namespace Rozhlas
             {
                 if(!string.IsNullOrEmpty(fileName))
                 {
+                    var docText = ReadAllTextFromDocx(fileName);
                     richTextBox.Document.Blocks.Clear();
-                    richTextBox.AppendText(ReadAllTextFromDocx(fileName));
+                    richTextBox.AppendText(docText);
                 }
 
             }
             catch
             {
+                // The editor keeps its text when the file can't be read either way.
                 try
                 {
+                    var plainText = File.ReadAllText(fileName);
                     richTextBox.Document.Blocks.Clear();
-                    richTextBox.AppendText(File.ReadAllText(fileName));
+                    richTextBox.AppendText(plainText);
                 }
-                catch { }
+                catch (System.Exception exc)
+                {
+                    Utils.DlgError(this, exc);
+                }
             }
         }
 

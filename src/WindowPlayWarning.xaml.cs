@@ -135,8 +135,8 @@ namespace Rozhlas
             {
                 case "FIRE_WARNING":
                     playfire_Click(playfire, null);
-                    // Set after the click, so a play that fails CheckZones still marks the window
-                    // for auto-close; such a play never starts, though, so no end event follows.
+                    // Set after the click, so the end of a play stopped by this one doesn't close
+                    // the window; a play that didn't start clears it after the switch.
                     m_auto = true;
                     break;
 
@@ -175,6 +175,7 @@ namespace Rozhlas
                     m_auto = true;
                     break;
             }
+            m_auto &= m_audio.WasLinkStarted && m_audio.Link.IsPlaying;
         }
 
         /// <summary>
@@ -267,6 +268,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -286,6 +288,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -305,6 +308,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -330,6 +334,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -353,6 +358,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -376,6 +382,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -399,6 +406,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }
@@ -422,6 +430,7 @@ namespace Rozhlas
             }
             catch (Exception ex)
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }

@@ -24,9 +24,9 @@ namespace Rozhlas
 
         public WindowServiceMode(Setting setting, AudioGroup audio, MQTTSubscriber subscriber, string subscriberCode)
         {
-            m_servicePlay = new ServicePlayListItem(m_audio);
             m_setting = setting;
             m_audio = audio.ResetPlayStarted();
+            m_servicePlay = new ServicePlayListItem(m_audio);
             m_mqttSubscriber = subscriber;
             m_subscriberCode = subscriberCode;
 
@@ -165,11 +165,14 @@ namespace Rozhlas
                 {
 
                     ButtonsState(false);
-                    m_audio.LinkPlay(this, m_servicePlay, PlaySetting.ShowControl, PlaySetting.None, true);
+                    // With nothing to play no end event comes, so Play is enabled again here.
+                    if (!m_audio.LinkPlay(this, m_servicePlay, PlaySetting.ShowControl, PlaySetting.None, true))
+                        ButtonsState(true);
                 }
             }
             catch ( System.Exception ex )
             {
+                ButtonsState(true);
                 Utils.DlgError(this, ex);
             }
         }

@@ -683,8 +683,8 @@ namespace Rozhlas
         }
         /// <summary>
         /// Deletes every sound in the library folder that nothing references. References are the
-        /// signatures, custom warnings and service record in m_setting, plus every item and
-        /// signature in the playlist. Paths are compared case-insensitively.
+        /// signatures, custom warnings, service record and bell sounds in m_setting, plus every item
+        /// and signature in the playlist. Paths are compared case-insensitively.
         /// </summary>
         private void btCleanLib_Click(object sender, RoutedEventArgs e)
         {
@@ -708,6 +708,12 @@ namespace Rozhlas
                         li.Add(new MessageFile(m_setting.CustomWarning3.FilePath));
                     if (m_setting.IsServiceRecord)
                         li.Add(new MessageFile(m_setting.ServiceRecord));
+                    foreach (var mode in m_setting.Rings.Modes)
+                        foreach (var hour in mode.Hours)
+                            li.AddRange(new[] { new MessageFile(hour.RingBefore), new MessageFile(hour.RingAfter) });
+                    // A playlist's signatures count also when it has no announcements.
+                    foreach (var item in m_playList.Items)
+                        li.AddRange(new[] { new MessageFile(item.SignatureFilePathBefore), new MessageFile(item.SignatureFilePathAfter) });
 
                     List<string> files = new List<string>(1000);
                     // Each pattern in the filter is searched separately, so a file that matches
@@ -763,8 +769,9 @@ namespace Rozhlas
                     foreach (var item in files)
                         File.Delete(item);
                 }
-                catch
+                catch (Exception exc)
                 {
+                    Utils.DlgError(this, exc);
                 }
                 // The wait window closes whether the cleanup completed or threw.
                 w.Close();

@@ -6,6 +6,7 @@ namespace Rozhlas
     public partial class WindowDocument : Window // Zobrazení dokumentu
     {
         bool m_canClose = false;
+        System.Windows.Xps.Packaging.XpsDocument m_document;
 
         public WindowDocument()
         {
@@ -14,11 +15,13 @@ namespace Rozhlas
 
         public void SetDocument(string filePath)
         {
-            // The file is opened read-only; FitToWidth runs after the document is assigned so it
-            // sizes the loaded pages.
+            // The file is opened read-only and stays open until another one is shown or the window
+            // closes; FitToWidth runs after the document is assigned so it sizes the loaded pages.
             var           x = new System.Windows.Xps.Packaging.XpsDocument(filePath, System.IO.FileAccess.Read);
             var           f = x.GetFixedDocumentSequence();
             docviewer.Document = f;
+            m_document?.Close();
+            m_document = x;
             docviewer.FitToWidth();
 
         }
@@ -44,6 +47,7 @@ namespace Rozhlas
 
         protected override void OnClosing(CancelEventArgs e)
         {
+            m_document?.Close();
             base.OnClosing(e);
         }
     }

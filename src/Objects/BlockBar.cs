@@ -99,12 +99,11 @@ namespace Rozhlas.Objects {
       // Pitch of one block plus its gap: 16 px. c is the number of whole blocks that fit. Below 16
       // px c is 0 and nothing is drawn.
       var c = (int)(rs.Height / t);
-      var v = 1.0 / c;
       var st = 0.0;
       // Block i is lit only when Value exceeds its upper threshold (i+1)/c. For example, at 160 px
       // c is 10, so Value 0.65 lights blocks 0 to 5.
       for (var i = 0; i < c; ++i) {
-        st += v;
+        st = (i + 1.0) / c;
         if (Value <= st)
           continue;
 

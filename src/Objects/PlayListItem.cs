@@ -97,6 +97,8 @@ namespace Rozhlas.Objects
                 return Items[m_playListItemIndex];
             }
 
+            // Straight to the after-signature: the index stands past the last item.
+            m_playListItemIndex = Items.Count;
             return BySignatureAfter(setting);
         }
 

@@ -38,8 +38,8 @@ namespace Rozhlas.Objects
             if (File.Exists(file.FilePath))
                 return file;
 
-            // Callers call ToString on this result without a check, so a missing announcement file
-            // throws a NullReferenceException.
+            // Null when neither file exists: service mode then goes on with the library's tracks,
+            // and with an empty library it has nothing to play.
             return null;
         }
             
@@ -57,7 +57,8 @@ namespace Rozhlas.Objects
             }
             if (m_audioList.Count == 0)
             {
-                return new MessageItem() { Name = Rozhlas.Resource.GResource.ServicePlaying, FilePath = GetServiceRecord(setting).ToString() };
+                var record = GetServiceRecord(setting);
+                return record == null ? null : new MessageItem() { Name = Rozhlas.Resource.GResource.ServicePlaying, FilePath = record.ToString() };
             }
 
             return new MessageItem() { Name = Rozhlas.Resource.GResource.ServicePlaying, FilePath = FormatFilePath(m_audioList[m_currentIndex], setting.ServiceModeVolumeLink).ToString() };
@@ -74,7 +75,11 @@ namespace Rozhlas.Objects
                 if (m_currentInsert == 0 || m_audioList.Count == 0)
                 {
                     m_currentInsert = setting.InsetServiceRecordAfter + 1;
-                    return new MessageItem() { Name = Rozhlas.Resource.GResource.ServicePlaying, FilePath = GetServiceRecord(setting).ToString() };
+                    var record = GetServiceRecord(setting);
+                    if (record != null)
+                        return new MessageItem() { Name = Rozhlas.Resource.GResource.ServicePlaying, FilePath = record.ToString() };
+                    if (m_audioList.Count == 0)
+                        return null;
                 }
             }
             m_currentIndex++;

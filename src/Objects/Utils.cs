@@ -52,8 +52,8 @@ namespace Rozhlas.Objects
         {
             var wnd = new WindowEnterText2(desc, defText);
             var rect = Utils.GetScreen(parent, setting);
-            wnd.Left = (rect.Width - wnd.Width) / 2;
-            wnd.Top = rect.Height / 2 - wnd.Height;
+            wnd.Left = rect.Left + (rect.Width - wnd.Width) / 2;
+            wnd.Top = rect.Top + rect.Height / 2 - wnd.Height;
             wnd.Owner = parent;
             wnd.ShowDialog();
             if (wnd.DialogResult != true)
@@ -70,14 +70,14 @@ namespace Rozhlas.Objects
         }
 
         /// <summary>
-        /// Returns an empty string, not null, on cancel. The filterIndex argument is not applied.
+        /// Returns an empty string, not null, on cancel.
         /// </summary>
         public static string DlgOpenFile(Window parent, string title, string filter, int filterIndex = 0, string lastPath = null)
         {
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
             dlg.Title = title;
             dlg.Filter = filter;
-            dlg.FilterIndex = 0;
+            dlg.FilterIndex = filterIndex;
             if (!string.IsNullOrEmpty(lastPath))
             {
                 dlg.InitialDirectory = Path.GetDirectoryName(lastPath);
@@ -96,7 +96,7 @@ namespace Rozhlas.Objects
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.Title = title;
             dlg.Filter = filter;
-            dlg.FilterIndex = 0;
+            dlg.FilterIndex = filterIndex;
             if (!string.IsNullOrEmpty(fileName))
             {
                 dlg.FileName = fileName;
@@ -158,8 +158,8 @@ namespace Rozhlas.Objects
             {
                 var rect = Utils.GetScreen(parent, setting);
                 var wnd = new WindowRegistration(licence.DemoLength, licence.InstallID);
-                wnd.Left = (rect.Width - wnd.Width) / 2;
-                wnd.Top = rect.Height / 2 - wnd.Height;
+                wnd.Left = rect.Left + (rect.Width - wnd.Width) / 2;
+                wnd.Top = rect.Top + rect.Height / 2 - wnd.Height;
                 wnd.Owner = parent;
                 wnd.ShowDialog();
                 licence.ValidateKey(wnd.textbox.Text.Trim());
@@ -204,7 +204,7 @@ namespace Rozhlas.Objects
             {
                 using (System.Windows.Interop.HwndSource wndSource = new System.Windows.Interop.HwndSource(new System.Windows.Interop.HwndSourceParameters()))
                 {
-                    dpiFactor = wndSource.CompositionTarget.TransformToDevice.M11;
+                    dpiFactor = wndSource.CompositionTarget.TransformFromDevice.M11;
                 }
             }
             // Falls back to the primary screen when no screen matches. FullScreen selects full
@@ -463,7 +463,7 @@ namespace Rozhlas.Objects
             else if (item is MessageItem)
             {
                 var mi = item as MessageItem;
-                mi.FilePath = Utils.CopyLocal(setting, mi.FilePath);
+                mi.FilePath = Utils.CopyLocal(setting, mi.FilePath, copyLocal, name);
             }
             return null;
         }

@@ -136,5 +136,12 @@ namespace Rozhlas.Tests
             var contact = Assert.Single(faulty);
             Assert.Equal(("", "+421900555666"), (contact.Name ?? "", contact.Phone));
         }
+
+        [Fact]
+        public void SmsPhoneInANumberCellStaysTheNumber()
+        {
+            var (saved, _, _) = ReadSms(("Obec", new[] { Header, new[] { "Polícia", "158" } }));
+            Assert.Equal("158", Assert.Single(Assert.Single(saved).Contacts).Phone);
+        }
     }
 }

@@ -80,6 +80,10 @@ namespace Rozhlas.Tests
             Assert.Equal((TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2), 0.5f), (first.Start, first.End, first.Volume));
             Assert.Equal(Path.Combine(folder, "Nazov_1.mp3"), second.FilePath);
             Assert.True(File.Exists(second.FilePath));
+
+            var message = new MessageItem() { FilePath = item };
+            Utils.CopyLocal(setting, message, true, "Názov");
+            Assert.Equal(Path.Combine(folder, "Nazov_2.mp3"), new MessageFile(message.FilePath).FilePath);
         }
 
         [Fact]

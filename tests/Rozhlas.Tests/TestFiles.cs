@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 
@@ -25,14 +26,15 @@ namespace Rozhlas.Tests
             return Path(name);
         }
 
-        /// <summary>A workbook with one sheet per entry; cells are shared strings, null cells are left out.</summary>
+        /// <summary>A workbook with one sheet per entry; cells are shared strings, digits-only cells numbers
+        /// in the number format "#,##0", null cells are left out.</summary>
         public string Workbook(string name, params (string Sheet, string[][] Rows)[] sheets)
         {
             using (var doc = SpreadsheetDocument.Create(Path(name), DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
             {
                 var book = doc.AddWorkbookPart();
                 book.Workbook = new Workbook(new Sheets());
-                book.AddNewPart<WorkbookStylesPart>().Stylesheet = new Stylesheet();
+                book.AddNewPart<WorkbookStylesPart>().Stylesheet = new Stylesheet(new CellFormats(new CellFormat(), new CellFormat { NumberFormatId = 3 }));
                 var strings = book.AddNewPart<SharedStringTablePart>();
                 strings.SharedStringTable = new SharedStringTable();
                 uint sheetId = 1, count = 0;
@@ -46,6 +48,11 @@ namespace Rozhlas.Tests
                         {
                             if (rows[r][c] == null)
                                 continue;
+                            if (rows[r][c].All(char.IsDigit))
+                            {
+                                row.Append(new Cell { CellReference = $"{(char)('A' + c)}{r + 1}", StyleIndex = 1, CellValue = new CellValue(rows[r][c]) });
+                                continue;
+                            }
                             strings.SharedStringTable.Append(new SharedStringItem(new Text(rows[r][c])));
                             row.Append(new Cell { CellReference = $"{(char)('A' + c)}{r + 1}", DataType = CellValues.SharedString, CellValue = new CellValue((count++).ToString()) });
                         }

@@ -31,7 +31,7 @@ namespace MivoLin.Services
             private bool m_enabled;
             public bool Enabled { get { return m_enabled; } set { this.Set(nameof(Enabled), ref m_enabled, value); } }
             public List<SMSUserItemDTO> Contacts { get; set; } = new List<SMSUserItemDTO>();
-            public bool IsError { get { if(string.IsNullOrEmpty(Name) || Contacts.Count > 0) { return false; } else { return true; } } }
+            public bool IsError { get { if(!string.IsNullOrEmpty(Name) && Contacts.Count > 0) { return false; } else { return true; } } }
 
             public string Errors { get {
 
@@ -288,13 +288,15 @@ namespace MivoLin.Services
                     }
                     if (!string.IsNullOrEmpty(format) && !string.IsNullOrEmpty(sourceText))
                     {
+                        // Only a date or time format (d, m, y, h or s outside brackets and quotes)
+                        // turns the number into a date; a number format keeps the raw cell text.
                         // FromOADate throws for values outside the OLE Automation date range, and
                         // ToString throws on an unusable format. In either case the raw cell text
                         // is kept.
                         try
                         {
                             double s;
-                            if (double.TryParse(sourceText, out s))
+                            if (double.TryParse(sourceText, out s) && Regex.IsMatch(Regex.Replace(format, "\\[[^\\]]*\\]|\"[^\"]*\"", string.Empty), "[dmyhs]", RegexOptions.IgnoreCase))
                             {
                                 DateTime asDate = DateTime.FromOADate(s);
                                 value = asDate.ToString(format);
