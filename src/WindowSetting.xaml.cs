@@ -625,8 +625,8 @@ namespace Rozhlas
         {
             WindowEnterText w = new WindowEnterText(desc, defText);
             var a = Utils.GetScreen(this, m_setting);
-            w.Left = (a.Width - w.Width) / 2;
-            w.Top = (a.Height / 2) - w.Height;
+            w.Left = a.Left + (a.Width - w.Width) / 2;
+            w.Top = a.Top + (a.Height / 2) - w.Height;
             w.Owner = this;
             w.ShowDialog();
             return w.textbox.Text.Trim();
