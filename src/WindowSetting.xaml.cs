@@ -731,7 +731,7 @@ namespace Rozhlas
                                 break;
                             }
                     // A file is removed from the delete list on its first match against the
-                    // playlist item, the fixed references, or the playlist's signatures.
+                    // playlist item or the fixed references (the playlists' signatures among them).
                     // continue then moves on to the next file.
                     foreach (var item in m_playList.Items)
                         foreach (var item2 in item.Items)
@@ -750,20 +750,6 @@ namespace Rozhlas
                                         i--;
                                         break;
                                     }
-
-                                if (files[i].ToLower() == (new MessageFile(item.SignatureFilePathBefore)).FilePath.ToLower())
-                                {
-                                    files.RemoveAt(i);
-                                    i--;
-                                    continue;
-                                }
-
-                                if (files[i].ToLower() == (new MessageFile(item.SignatureFilePathAfter)).FilePath.ToLower())
-                                {
-                                    files.RemoveAt(i);
-                                    i--;
-                                    continue;
-                                }
                             }
 
                     foreach (var item in files)
