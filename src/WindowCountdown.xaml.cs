@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using System.Windows.Markup;
 using System.Windows.Threading;
 
 namespace Rozhlas

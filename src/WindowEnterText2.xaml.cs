@@ -1,8 +1,6 @@
-using Rozhlas.Resource;
 using System;
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace Rozhlas
 {

@@ -1,4 +1,3 @@
-using CSCore.Codecs;
 using Rozhlas.Objects;
 using Rozhlas.Resource;
 using System;

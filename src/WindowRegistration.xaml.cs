@@ -2,8 +2,6 @@ using Rozhlas.Objects;
 using Rozhlas.Resource;
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Markup;
 
 namespace Rozhlas
 {

@@ -3,7 +3,6 @@ using static MivoLin.Services.ExcelReader;
 using MQTTnet.Protocol;
 using Newtonsoft.Json;
 using Rozhlas.Objects;
-using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;

@@ -2,11 +2,9 @@ using Rozhlas.Objects;
 using Rozhlas.Resource;
 using System;
 using System.ComponentModel;
-using System.Printing;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 
 namespace Rozhlas
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
-using CSCore.CoreAudioAPI;
 using CSCore.SoundIn;
 using CSCore.Streams;
 using CSCore;
-using CSCore.Codecs.WAV;
 using CSCore.MediaFoundation;
 using CSCore.Codecs.MP3;
-using CSCore.Streams.Effects;
 
 namespace Rozhlas.Objects
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Windows;
-using System.Windows.Interop;
 using System.Xml.Serialization;
 
 namespace Rozhlas.Objects

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography.X509Certificates;
-using System.Security.RightsManagement;
 
 namespace Rozhlas.Objects
 {

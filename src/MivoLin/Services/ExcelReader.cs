@@ -3,15 +3,10 @@ using Rozhlas.Resource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Mail;
 using System.Text.RegularExpressions;
-using System.Xml.Linq;
-using System.Timers;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
-using Newtonsoft.Json;
-using System.Windows;
 
 namespace MivoLin.Services
 {
