@@ -8,11 +8,11 @@ namespace Rozhlas
     /// </summary>
     public partial class WindowEnterText : Window
     {
-        public WindowEnterText(string text2, string deftext)
+        public WindowEnterText(string description, string deftext)
         {
             InitializeComponent();
 
-            text.Text = text2;
+            text.Text = description;
             if (!string.IsNullOrEmpty(deftext))
                 textbox.Text = deftext;
 

@@ -13,11 +13,11 @@ namespace Rozhlas
         /// deftext null or empty keeps the XAML default text; otherwise it is preselected so typing
         /// replaces it.
         /// </summary>
-        public WindowEnterText2(string text2, string deftext)
+        public WindowEnterText2(string description, string deftext)
         {
             InitializeComponent();
 
-            text.Text = text2;
+            text.Text = description;
             if (!string.IsNullOrEmpty(deftext))
                 textbox.Text = deftext;
 

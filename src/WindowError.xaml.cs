@@ -10,11 +10,11 @@ namespace Rozhlas
         /// <summary>
         /// The message is shown wrapped as given; OK only closes the window.
         /// </summary>
-        public WindowError(string text2)
+        public WindowError(string message)
         {
             InitializeComponent();
 
-            text.Text = text2;
+            text.Text = message;
         }
 
         private void btOk_Click(object sender, RoutedEventArgs e)

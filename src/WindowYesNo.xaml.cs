@@ -10,11 +10,11 @@ namespace Rozhlas
         /// <summary>
         /// Shows a yes/no question; DialogResult is true for Yes and false for No.
         /// </summary>
-        public WindowYesNo(string text2)
+        public WindowYesNo(string question)
         {
             InitializeComponent();
 
-            text.Text = text2;
+            text.Text = question;
         }
 
         private void btYes_Click(object sender, RoutedEventArgs e)
