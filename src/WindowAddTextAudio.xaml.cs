@@ -163,7 +163,7 @@ namespace Rozhlas
                     var fn = Path.GetTempFileName();
                     m_tempFile = Path.ChangeExtension(fn, ".mp3");
                     File.Move(fn, m_tempFile);
-                    m_audio.SpeekToMP3(text, m_syntVoiceSetting.GetParams(), m_tempFile);
+                    m_audio.SpeakToMP3(text, m_syntVoiceSetting.GetParams(), m_tempFile);
                 }
                 catch (System.Exception exc)
                 {

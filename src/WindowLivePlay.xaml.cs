@@ -13,7 +13,7 @@ namespace Rozhlas
     {
         public Objects.PlayListItem PlayListItem { get; set; }
 
-        DispatcherTimer m_peekTimer;
+        DispatcherTimer m_peakTimer;
 
         Objects.Setting m_setting;
         Objects.AudioGroup m_audio;
@@ -49,10 +49,10 @@ namespace Rozhlas
             // the relay.
             StopPlay();
 
-            m_peekTimer = new DispatcherTimer();
-            m_peekTimer.Interval = new TimeSpan(0, 0, 0, 0, 30);
-            m_peekTimer.Tick += m_peekTimer_Tick;
-            m_peekTimer.Start();
+            m_peakTimer = new DispatcherTimer();
+            m_peakTimer.Interval = new TimeSpan(0, 0, 0, 0, 30);
+            m_peakTimer.Tick += m_peakTimer_Tick;
+            m_peakTimer.Start();
 
 
         }
@@ -66,17 +66,17 @@ namespace Rozhlas
             StopPlay();
             m_audio.Link.PlayChanged -= m_audioLink_PlayChanged;
             m_audio.Speaker.PlayChanged -= m_audio_PlayChanged;
-            m_peekTimer.Stop();
-            m_peekTimer.Tick -= m_peekTimer_Tick;
+            m_peakTimer.Stop();
+            m_peakTimer.Tick -= m_peakTimer_Tick;
             base.OnClosing(e);
         }
 
         /// <summary>
         /// Runs every 30 ms. Before the start button is pressed only the level meter is updated.
         /// </summary>
-        void m_peekTimer_Tick(object sender, EventArgs e)
+        void m_peakTimer_Tick(object sender, EventArgs e)
         {
-            vUMeterControl1.Value = m_audio.Record.PeekValue;
+            vUMeterControl1.Value = m_audio.Record.PeakValue;
             if (m_recordStarted && time.Visibility != Visibility.Visible)
                 time.Visibility = Visibility.Visible;
 

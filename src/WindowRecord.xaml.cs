@@ -17,7 +17,7 @@ namespace Rozhlas
         bool m_canClose;
         Objects.AudioGroup m_audio;
         DispatcherTimer m_timer;
-        DispatcherTimer m_peekTimer;
+        DispatcherTimer m_peakTimer;
         WindowDocument m_lastDocumentOpen;
 
         public WindowRecord(Objects.AudioGroup audio, string filePath, WindowDocument lastDocumentOpen)
@@ -44,15 +44,15 @@ namespace Rozhlas
             m_timer.Tick += m_timer_Tick;
             m_timer.Start();
 
-            m_peekTimer = new DispatcherTimer();
-            m_peekTimer.Interval = new TimeSpan(0, 0, 0, 0, 30);
-            m_peekTimer.Tick += m_peekTimer_Tick;
-            m_peekTimer.Start();
+            m_peakTimer = new DispatcherTimer();
+            m_peakTimer.Interval = new TimeSpan(0, 0, 0, 0, 30);
+            m_peakTimer.Tick += m_peakTimer_Tick;
+            m_peakTimer.Start();
         }
 
-        void m_peekTimer_Tick(object sender, EventArgs e)
+        void m_peakTimer_Tick(object sender, EventArgs e)
         {
-            vUMeterControl1.Value = m_audio.Record.PeekValue;
+            vUMeterControl1.Value = m_audio.Record.PeakValue;
         }
 
         void m_timer_Tick(object sender, EventArgs e)
@@ -91,8 +91,8 @@ namespace Rozhlas
                 m_audio.StopRecord();
                 m_timer.Stop();
                 m_timer.Tick -= m_timer_Tick;
-                m_peekTimer.Stop();
-                m_peekTimer.Tick -= m_peekTimer_Tick;
+                m_peakTimer.Stop();
+                m_peakTimer.Tick -= m_peakTimer_Tick;
             }
             base.OnClosing(e);
         }

@@ -132,7 +132,7 @@ namespace Rozhlas.Objects.Mixer
 
             var generation = ++m_generation;
             m_out = new WasapiOut() { Device = FindDevice(m_isLink ? m_group.Setting.DeviceIDLink : m_group.Setting.DeviceIDSpeaker) };
-            m_out.Initialize(AddPeekMeter(m_item, 30));
+            m_out.Initialize(AddPeakMeter(m_item, 30));
             m_out.Stopped += (s, e) => Post(() => Ended(generation));
             m_out.Play();
 

@@ -7,20 +7,20 @@ namespace Rozhlas.Objects
 {
     public abstract class AudioBase
     {
-        PeakMeter m_peekMeter = null;
+        PeakMeter m_peakMeter = null;
         const double MaxDB = 30;
 
         /// <summary>
-        /// Replaces any earlier meter. PeekValue follows only the newest chain.
+        /// Replaces any earlier meter. PeakValue follows only the newest chain.
         /// </summary>
-        protected IWaveSource AddPeekMeter(ISampleSource ss, int interval)
+        protected IWaveSource AddPeakMeter(ISampleSource ss, int interval)
         {
             StopFilters();
 
-            m_peekMeter = new PeakMeter(ss);
-            m_peekMeter.Interval = interval;
+            m_peakMeter = new PeakMeter(ss);
+            m_peakMeter.Interval = interval;
 
-            return m_peekMeter.ToWaveSource();
+            return m_peakMeter.ToWaveSource();
         }
 
         protected IWaveSource AddCompressor(IWaveSource ss, CompressorParams cpar)
@@ -61,13 +61,13 @@ namespace Rozhlas.Objects
             return eqss.ToWaveSource();
         }
 
-        public float PeekValue
+        public float PeakValue
         {
             get
             {
                 // Loudest channel wins. Without a meter, this reads 0.
-                if (m_peekMeter != null)
-                    return m_peekMeter.ChannelPeakValues.Max();
+                if (m_peakMeter != null)
+                    return m_peakMeter.ChannelPeakValues.Max();
 
                 return 0;
             }
@@ -75,8 +75,8 @@ namespace Rozhlas.Objects
 
         protected void StopFilters()
         {
-            if (m_peekMeter != null)
-                m_peekMeter = null;
+            if (m_peakMeter != null)
+                m_peakMeter = null;
         }
     }
 }

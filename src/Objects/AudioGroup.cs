@@ -128,7 +128,7 @@ namespace Rozhlas.Objects
         /// <summary>
         /// Speaks the text into a sound file through the MP3 writer.
         /// </summary>
-        public void SpeekToMP3(string text, SynthParams synthParams, string file)
+        public void SpeakToMP3(string text, SynthParams synthParams, string file)
         {
             var pcm = TTSEngine.Speak(text, synthParams);
             using (var writer = new MP3Writer(file, new WaveFormat(TTSEngine.SampleRate, TTSEngine.BitsPerSample, TTSEngine.Channels), NAudio.Lame.LAMEPreset.STANDARD))

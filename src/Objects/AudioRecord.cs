@@ -38,7 +38,7 @@ namespace Rozhlas.Objects
                 m_soundInSource = new SoundInSource(m_record);
                 var ss = m_soundInSource.ToSampleSource();
 
-                var peeksource = AddPeekMeter(ss, 30);
+                var peakSource = AddPeakMeter(ss, 30);
 
                 //add encoder
 
@@ -52,14 +52,14 @@ namespace Rozhlas.Objects
                 if (m_encoderAvailable)
                 {
                     // 192000 bits per second, i.e. 192 kbit/s.
-                    m_writer2 = MediaFoundationEncoder.CreateMP3Encoder(peeksource.WaveFormat, filePath, 192000);
+                    m_writer2 = MediaFoundationEncoder.CreateMP3Encoder(peakSource.WaveFormat, filePath, 192000);
                 }
                 else
                 {
-                    m_writer = new MP3Writer(filePath, peeksource.WaveFormat, NAudio.Lame.LAMEPreset.STANDARD);
+                    m_writer = new MP3Writer(filePath, peakSource.WaveFormat, NAudio.Lame.LAMEPreset.STANDARD);
                 }
 
-                m_finalSource = peeksource;
+                m_finalSource = peakSource;
 
                 // create some output
                 if (createOutput)

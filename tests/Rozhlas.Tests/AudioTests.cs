@@ -95,9 +95,9 @@ namespace Rozhlas.Tests
 
             using var files = new TestFiles();
             var voice = new SynthParams { VoiceProfile = audio.GetVoices(0)[1].Name };
-            audio.SpeekToMP3("Dobrý deň", voice, files.Path("short.mp3"));
+            audio.SpeakToMP3("Dobrý deň", voice, files.Path("short.mp3"));
             var text = "Dobrý deň, zajtra od ôsmej nepôjde voda.";
-            audio.SpeekToMP3(text, voice, files.Path("long.mp3"));
+            audio.SpeakToMP3(text, voice, files.Path("long.mp3"));
             var length = Audio.GetFileLength(files.Path("long.mp3"));
             Assert.True(length > Audio.GetFileLength(files.Path("short.mp3")));
             Assert.Equal(TimeSpan.FromMilliseconds(TTSEngine.Speak(text, voice).Length * 1000L / (TTSEngine.SampleRate * 2)), length);
