@@ -53,15 +53,15 @@ namespace Rozhlas
             // List items are added in the same order as m_voiceProfiles, so SetSynthParams can map
             // SelectedIndex straight back to a profile. i ends as the last index, or -1 when there
             // are no voices.
-            foreach(var x in m_voiceProfiles)
+            foreach(var voice in m_voiceProfiles)
             {
-                if (x.Gender == RHVoice.Interop.Gender.Male)
+                if (voice.Gender == RHVoice.Interop.Gender.Male)
                     syntVoices.Items.Add(GResource.SynthMale);
                 else
                     syntVoices.Items.Add(GResource.SynthFemale);
 
                 ++i;
-                if (m_syntVoiceSetting.VoiceProfile == x.Name)
+                if (m_syntVoiceSetting.VoiceProfile == voice.Name)
                     index = i;
             }
 

@@ -17,11 +17,10 @@ namespace Rozhlas
         {
             // The file is opened read-only and stays open until another one is shown or the window
             // closes; FitToWidth runs after the document is assigned so it sizes the loaded pages.
-            var           x = new System.Windows.Xps.Packaging.XpsDocument(filePath, System.IO.FileAccess.Read);
-            var           f = x.GetFixedDocumentSequence();
-            docviewer.Document = f;
+            var document = new System.Windows.Xps.Packaging.XpsDocument(filePath, System.IO.FileAccess.Read);
+            docviewer.Document = document.GetFixedDocumentSequence();
             m_document?.Close();
-            m_document = x;
+            m_document = document;
             docviewer.FitToWidth();
 
         }

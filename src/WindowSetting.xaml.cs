@@ -143,8 +143,8 @@ namespace Rozhlas
             foreach (var item in GResource.Themes.Split(';'))
                 theme.Items.Add(item);
 
-            var lw = Audio.GetAudioOutDevices();
-            foreach (var item in lw)
+            var devices = Audio.GetAudioOutDevices();
+            foreach (var item in devices)
             {
                 speakerDeviceId.Items.Add(item.Name);
                 linkDeviceId.Items.Add(item.Name);
@@ -192,17 +192,17 @@ namespace Rozhlas
             // reuses the speaker's index, or 0 if neither device was found.
             int index = 0;
 
-            var am = lw.FirstOrDefault(p => p.DeviceID == m_setting.DeviceIDSpeaker);
-            if (am != null)
-                index = am.Index;
+            var device = devices.FirstOrDefault(p => p.DeviceID == m_setting.DeviceIDSpeaker);
+            if (device != null)
+                index = device.Index;
             // A list with no devices keeps no selection, and Save then leaves the stored device ID
             // as it was.
             if (speakerDeviceId.Items.Count > 0)
                 speakerDeviceId.SelectedIndex = index;
 
-            am = lw.FirstOrDefault(p => p.DeviceID == m_setting.DeviceIDLink);
-            if (am != null)
-                index = am.Index;
+            device = devices.FirstOrDefault(p => p.DeviceID == m_setting.DeviceIDLink);
+            if (device != null)
+                index = device.Index;
             if (linkDeviceId.Items.Count > 0)
                 linkDeviceId.SelectedIndex = index;
 
@@ -357,11 +357,11 @@ namespace Rozhlas
             Setting.ThemeID = theme.SelectedIndex;
             // Devices are enumerated again. The bounds checks keep a selection valid even if the
             // device list has shrunk since the dialog opened.
-            var lw = Audio.GetAudioOutDevices();
-            if (speakerDeviceId.SelectedIndex >= 0 && speakerDeviceId.SelectedIndex < lw.Count)
-                Setting.DeviceIDSpeaker = lw[speakerDeviceId.SelectedIndex].DeviceID;
-            if (linkDeviceId.SelectedIndex >= 0 && linkDeviceId.SelectedIndex < lw.Count)
-                Setting.DeviceIDLink = lw[linkDeviceId.SelectedIndex].DeviceID;
+            var devices = Audio.GetAudioOutDevices();
+            if (speakerDeviceId.SelectedIndex >= 0 && speakerDeviceId.SelectedIndex < devices.Count)
+                Setting.DeviceIDSpeaker = devices[speakerDeviceId.SelectedIndex].DeviceID;
+            if (linkDeviceId.SelectedIndex >= 0 && linkDeviceId.SelectedIndex < devices.Count)
+                Setting.DeviceIDLink = devices[linkDeviceId.SelectedIndex].DeviceID;
 
 
             Setting.Rings.Enabled = ringsenabled.IsChecked.Value;
@@ -695,25 +695,25 @@ namespace Rozhlas
                 {
                     // The reference list is built from m_setting, not from the working copy, so
                     // files picked in this dialog but not yet saved do not count as referenced.
-                    List<MessageFile> li = new List<MessageFile>(10);
+                    List<MessageFile> references = new List<MessageFile>(10);
                     if (m_setting.IsSignatureBefore)
-                        li.Add(new MessageFile(m_setting.SignatureBefore));
+                        references.Add(new MessageFile(m_setting.SignatureBefore));
                     if (m_setting.IsSignatureAfter)
-                        li.Add(new MessageFile(m_setting.SignatureAfter));
+                        references.Add(new MessageFile(m_setting.SignatureAfter));
                     if (m_setting.IsCustomWarning1)
-                        li.Add(new MessageFile(m_setting.CustomWarning1.FilePath));
+                        references.Add(new MessageFile(m_setting.CustomWarning1.FilePath));
                     if (m_setting.IsCustomWarning2)
-                        li.Add(new MessageFile(m_setting.CustomWarning2.FilePath));
+                        references.Add(new MessageFile(m_setting.CustomWarning2.FilePath));
                     if (m_setting.IsCustomWarning3)
-                        li.Add(new MessageFile(m_setting.CustomWarning3.FilePath));
+                        references.Add(new MessageFile(m_setting.CustomWarning3.FilePath));
                     if (m_setting.IsServiceRecord)
-                        li.Add(new MessageFile(m_setting.ServiceRecord));
+                        references.Add(new MessageFile(m_setting.ServiceRecord));
                     foreach (var mode in m_setting.Rings.Modes)
                         foreach (var hour in mode.Hours)
-                            li.AddRange(new[] { new MessageFile(hour.RingBefore), new MessageFile(hour.RingAfter) });
+                            references.AddRange(new[] { new MessageFile(hour.RingBefore), new MessageFile(hour.RingAfter) });
                     // A playlist's signatures count also when it has no announcements.
                     foreach (var item in m_playList.Items)
-                        li.AddRange(new[] { new MessageFile(item.SignatureFilePathBefore), new MessageFile(item.SignatureFilePathAfter) });
+                        references.AddRange(new[] { new MessageFile(item.SignatureFilePathBefore), new MessageFile(item.SignatureFilePathAfter) });
 
                     List<string> files = new List<string>(1000);
                     // Each pattern in the filter is searched separately, so a file that matches
@@ -721,7 +721,7 @@ namespace Rozhlas
                     foreach (var item in GResource.OpenSoundFileFilter2.Split(';'))
                         files.AddRange(Directory.GetFiles(Path.Combine(m_setting.PathLibrary, m_setting.SoundFolder), item));
                     for (int i = 0; i < files.Count; i++)
-                        foreach (var item in li)
+                        foreach (var item in references)
                             if (files[i].ToLower() == item.FilePath.ToLower())
                             {
                                 // After RemoveAt the next file moves into slot i. The i-- makes
@@ -734,17 +734,17 @@ namespace Rozhlas
                     // playlist item or the fixed references (the playlists' signatures among them).
                     // continue then moves on to the next file.
                     foreach (var item in m_playList.Items)
-                        foreach (var item2 in item.Items)
+                        foreach (var message in item.Items)
                             for (int i = 0; i < files.Count; i++)
                             {
-                                if (files[i].ToLower() == (new MessageFile(item2.FilePath)).FilePath.ToLower())
+                                if (files[i].ToLower() == (new MessageFile(message.FilePath)).FilePath.ToLower())
                                 {
                                     files.RemoveAt(i);
                                     i--;
                                     continue;
                                 }
-                                foreach (var item3 in li)
-                                    if (files[i].ToLower() == item3.FilePath.ToLower())
+                                foreach (var reference in references)
+                                    if (files[i].ToLower() == reference.FilePath.ToLower())
                                     {
                                         files.RemoveAt(i);
                                         i--;

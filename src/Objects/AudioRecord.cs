@@ -17,7 +17,7 @@ namespace Rozhlas.Objects
 
         bool m_encoderAvailable = false;
         MP3Writer m_writer = null;
-        MediaFoundationEncoder m_writer2 = null;
+        MediaFoundationEncoder m_encoder = null;
 
         IWaveSource m_finalSource = null;
 
@@ -52,7 +52,7 @@ namespace Rozhlas.Objects
                 if (m_encoderAvailable)
                 {
                     // 192000 bits per second, i.e. 192 kbit/s.
-                    m_writer2 = MediaFoundationEncoder.CreateMP3Encoder(peakSource.WaveFormat, filePath, 192000);
+                    m_encoder = MediaFoundationEncoder.CreateMP3Encoder(peakSource.WaveFormat, filePath, 192000);
                 }
                 else
                 {
@@ -78,7 +78,7 @@ namespace Rozhlas.Objects
                     while ((read = m_finalSource.Read(m_buffer, 0, m_buffer.Length)) > 0)
                     {
                         if (m_encoderAvailable)
-                            m_writer2.Write(m_buffer, 0, read);
+                            m_encoder.Write(m_buffer, 0, read);
                         else
                             m_writer.Write(m_buffer, 0, read);
 
@@ -214,10 +214,10 @@ namespace Rozhlas.Objects
                 m_record.Stop();
 
 
-                if (m_writer2 != null)
+                if (m_encoder != null)
                 {
-                    m_writer2.Dispose();
-                    m_writer2 = null;
+                    m_encoder.Dispose();
+                    m_encoder = null;
                 }
 
                 if (m_writer != null)

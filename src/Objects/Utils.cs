@@ -416,9 +416,9 @@ namespace Rozhlas.Objects
             if (item is string)
             {
                 // MessageFile to string
-                var file2 = item as string;
-                var mf = new MessageFile(file2, false);
-                file2 = mf.FilePath;
+                var sourcePath = item as string;
+                var mf = new MessageFile(sourcePath, false);
+                sourcePath = mf.FilePath;
 
                 if (!copyLocal && !setting.CopyToLibrary)
                     return mf.ToString();
@@ -427,14 +427,14 @@ namespace Rozhlas.Objects
                 var dir = System.IO.Path.Combine(setting.PathLibrary, setting.SoundFolder);
 
                 // check if exist
-                if (!System.IO.File.Exists(file2))
+                if (!System.IO.File.Exists(sourcePath))
                 {
                     // A relative path is resolved against the library root.
-                    file2 = System.IO.Path.Combine(setting.PathLibrary, file2);
+                    sourcePath = System.IO.Path.Combine(setting.PathLibrary, sourcePath);
                 }
 
                 // check if on the same path
-                if (System.IO.Path.GetDirectoryName(file2).ToLower() == dir.ToLower())
+                if (System.IO.Path.GetDirectoryName(sourcePath).ToLower() == dir.ToLower())
                     return mf.ToString();
 
                 // check if directory exist and create if not
@@ -442,22 +442,22 @@ namespace Rozhlas.Objects
                     System.IO.Directory.CreateDirectory(dir);
 
                 // create filename in  directory
-                var file1 = Utils.GenerateName(dir, !copyLocal ? System.IO.Path.GetFileName(file2) : System.IO.Path.ChangeExtension(System.IO.Path.GetFileName(file2), "mp3"), name, setting.OverWriteSounds);
+                var localPath = Utils.GenerateName(dir, !copyLocal ? System.IO.Path.GetFileName(sourcePath) : System.IO.Path.ChangeExtension(System.IO.Path.GetFileName(sourcePath), "mp3"), name, setting.OverWriteSounds);
 
                 // When the copy fails, the item keeps pointing at its original file.
                 try
                 {
                     // copy
-                    System.IO.File.Copy(file2, file1, true);
+                    System.IO.File.Copy(sourcePath, localPath, true);
                 }
                 catch (Exception)
                 {
                     // same file as source
-                    file1 = file2;
+                    localPath = sourcePath;
                 }
 
                 // store new path
-                mf.FilePath = file1;
+                mf.FilePath = localPath;
                 return mf.ToString();
             }
             else if (item is MessageItem)

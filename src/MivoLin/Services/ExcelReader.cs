@@ -100,8 +100,8 @@ namespace MivoLin.Services
                     IEnumerable<Row> rows = ((WorksheetPart)(document.WorkbookPart
                         .GetPartById(myWorksheet.Id.Value)))
                         .Worksheet.GetFirstChild<SheetData>().Descendants<Row>();
-                    Dictionary<UInt32, String> m_iformats = GetInternalFormats(document);
-                    SMSGroupItemDTO item_g = new SMSGroupItemDTO { Name = myWorksheet.Name };
+                    Dictionary<UInt32, String> iformats = GetInternalFormats(document);
+                    SMSGroupItemDTO group = new SMSGroupItemDTO { Name = myWorksheet.Name };
                     foreach (Row row in rows)
                     {
                         // The first row of each sheet is never read as a contact.
@@ -125,7 +125,7 @@ namespace MivoLin.Services
                                     }
                                     while (columnIndex < cellColumnIndex);
                                 }
-                                String cellValue = GetCellValue(document, cell, m_iformats);
+                                String cellValue = GetCellValue(document, cell, iformats);
                                 SetValue(item, columnIndex, cellValue);
                                 columnIndex++;
                                 // Only the first two columns are read, and later cells in the row
@@ -135,10 +135,10 @@ namespace MivoLin.Services
                                     break;
                                 }
                             }
-                            RaiseNewUser(item_g, item, error2);
+                            RaiseNewUser(group, item, error2);
                         }
                     }
-                    RaiseNewData(item_g, save, error);
+                    RaiseNewData(group, save, error);
                 }
                 return;
             }
@@ -311,10 +311,10 @@ namespace MivoLin.Services
 
             foreach (var item in doc.WorkbookPart.WorkbookStylesPart.Stylesheet.ChildElements.OfType<NumberingFormats>())
             {
-                foreach (var im in item.ChildElements.OfType<NumberingFormat>())
+                foreach (var format in item.ChildElements.OfType<NumberingFormat>())
                 {
                     // Dictionary.Add throws on a repeated format id.
-                    formats.Add(im.NumberFormatId.Value, im.FormatCode);
+                    formats.Add(format.NumberFormatId.Value, format.FormatCode);
                 }
             }
             return formats;
