@@ -179,38 +179,32 @@ namespace Rozhlas
         {
             // Start buttons only move the start earlier and end buttons only move the end later;
             // narrowing is done with the slider.
-            var ts = Item.Start.Subtract(new TimeSpan(0, 0, 0, 0, 100));
-            SetStart(ts);
+            SetStart(Item.Start.Subtract(new TimeSpan(0, 0, 0, 0, 100)));
         }
 
         private void back2_Click(object sender, RoutedEventArgs e)
         {
-            var ts = Item.Start.Subtract(new TimeSpan(0, 0, 0, 1));
-            SetStart(ts);
+            SetStart(Item.Start.Subtract(new TimeSpan(0, 0, 0, 1)));
         }
 
         private void back3_Click(object sender, RoutedEventArgs e)
         {
-            var ts = Item.Start.Subtract(new TimeSpan(0, 0, 0, 10));
-            SetStart(ts);
+            SetStart(Item.Start.Subtract(new TimeSpan(0, 0, 0, 10)));
         }
 
         private void next1_Click(object sender, RoutedEventArgs e)
         {
-            var ts = Item.End.Add(new TimeSpan(0, 0, 0, 10));
-            SetEnd(ts);
+            SetEnd(Item.End.Add(new TimeSpan(0, 0, 0, 10)));
         }
 
         private void next2_Click(object sender, RoutedEventArgs e)
         {
-            var ts = Item.End.Add(new TimeSpan(0, 0, 0, 1));
-            SetEnd(ts);
+            SetEnd(Item.End.Add(new TimeSpan(0, 0, 0, 1)));
         }
 
         private void next3_Click(object sender, RoutedEventArgs e)
         {
-            var ts = Item.End.Add(new TimeSpan(0, 0, 0, 0, 100));
-            SetEnd(ts);
+            SetEnd(Item.End.Add(new TimeSpan(0, 0, 0, 0, 100)));
         }
 
         private void play_Click(object sender, RoutedEventArgs e)
@@ -240,7 +234,7 @@ namespace Rozhlas
                     var val = (float)e.NewValue;
                     Item.Volume = val;
                     // Applied to the speaker at once so a running preview plays at the new level.
-                    m_audio.Speaker.RelativeVolume = (float)val;
+                    m_audio.Speaker.RelativeVolume = val;
                     if (m_audio != null)
                     {
                         m_audio.Speaker.SetOutChannel();

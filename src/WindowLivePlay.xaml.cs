@@ -366,7 +366,6 @@ namespace Rozhlas
                         SignatureFilePathAfter = m_recordItem.SignatureFilePathAfter,
                         SignatureAfter = m_recordItem.SignatureAfter
                     };
-                    this.PlayListItem.Zone = m_recordItem.Zone;
                     m_audio.StopRecord();
                     m_result = true;
                 }

@@ -65,9 +65,7 @@ namespace Rozhlas
                     Text = text.Text.Trim(),
                     PhoneNumbers = m_items.Where(p => p.Enabled).SelectMany(p => p.Contacts).Select(p => p.Phone).Distinct().ToList()
                 };
-                var ss = JsonConvert.SerializeObject(groups);
-
-                m_mqttSubscriber.Send(m_setting.MQTTServerTopic, ss, MqttQualityOfServiceLevel.ExactlyOnce, "SMS");
+                m_mqttSubscriber.Send(m_setting.MQTTServerTopic, JsonConvert.SerializeObject(groups), MqttQualityOfServiceLevel.ExactlyOnce, "SMS");
 
                 Close();
             }

@@ -51,9 +51,7 @@ namespace Rozhlas
                     return;
                 }
 
-                string first = MQTTSubscriber.DecodeCommand(e.Message);
-
-                switch (first)
+                switch (MQTTSubscriber.DecodeCommand(e.Message))
                 {
                     case "STOP":
                         // The close is posted so it runs after this handler returns instead of
@@ -134,7 +132,7 @@ namespace Rozhlas
             for ( int i=0; i < all.Length;i++)
             {
                 all[i].IsChecked = true;
-            };
+            }
         }
 
         /// <summary>

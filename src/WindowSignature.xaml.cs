@@ -163,7 +163,7 @@ namespace Rozhlas
             {
                 if (m2.IsChecked.Value)
                 {
-                    s2.IsChecked = false; ;
+                    s2.IsChecked = false;
                 }
             }
 

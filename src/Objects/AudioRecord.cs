@@ -200,7 +200,7 @@ namespace Rozhlas.Objects
                     m_recordStart = DateTime.Now;
                 }
             }
-            return IsRecording && m_record.RecordingState == RecordingState.Recording; ;
+            return IsRecording && m_record.RecordingState == RecordingState.Recording;
         }
 
         public void StopRecord()

@@ -190,8 +190,7 @@ namespace Rozhlas.Objects
                 foreach (var item in Items)
                     item.Order = 0;
 
-            var tmp = Items.OrderBy(p => p.Order).ToArray();
-            Messages = tmp;
+            Messages = Items.OrderBy(p => p.Order).ToArray();
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Rozhlas.Objects
         /// <summary>
         /// The four zone bits together give 15.
         /// </summary>
-        public static int AllZones { get { return 1 + 2 + 4 + 8 + 0; } }
+        public static int AllZones { get { return 1 + 2 + 4 + 8; } }
         public int Zone { get => m_zone; set => Set<int>(nameof(Zone), ref m_zone, value); }
 
         /// <summary>

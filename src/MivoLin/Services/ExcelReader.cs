@@ -205,14 +205,13 @@ namespace MivoLin.Services
         ///<returns>Column Index.</returns>
         public static int? GetColumnIndexFromName(string columnName)
         {
-            string name = columnName;
             int number = 0;
             int pow = 1;
-            for (int i = name.Length - 1; i >= 0; i--)
+            for (int i = columnName.Length - 1; i >= 0; i--)
             {
                 // This is base 26 with A=1 and no zero digit: "AB" = 1*26 + 2 = 28. An empty name
                 // gives 0.
-                number += (name[i] - 'A' + 1) * pow;
+                number += (columnName[i] - 'A' + 1) * pow;
                 pow *= 26;
             }
             return number;
