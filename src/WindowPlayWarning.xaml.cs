@@ -83,7 +83,7 @@ namespace Rozhlas
 
                 switch (MQTTSubscriber.DecodeCommand(e.Message))
                 {
-                    case "STOP":
+                    case MQTTSubscriber.STOP_COMMAND:
                         // Posted rather than run at once, so the window closes after this handler
                         // returns instead of from inside it.
                         System.Threading.SynchronizationContext.Current.Post((o) =>
@@ -103,7 +103,7 @@ namespace Rozhlas
                         }, null);
                         break;
 
-                    case "GET_CUSTOM_WARNINGS":
+                    case MQTTSubscriber.GET_CUSTOM_WARNINGS_NAME:
                         // Reply fields are separated by ';' in the order name, enabled flag for
                         // custom warnings 1 to 3.
                         m_mqttSubscriber.Send(m_setting.MQTTServerTopic, $"GET_CUSTOM_WARNINGS;{m_setting.CustomWarning1.Name};{m_setting.IsCustomWarning1};{m_setting.CustomWarning2.Name};{m_setting.IsCustomWarning2};{m_setting.CustomWarning3.Name};{m_setting.IsCustomWarning3}");
@@ -132,44 +132,44 @@ namespace Rozhlas
                 (bool a) => { z4.IsChecked = a; });
             switch (mqttCode)
             {
-                case "FIRE_WARNING":
+                case MQTTSubscriber.PLAY_FIRE_WARNING_COMMAND:
                     playfire_Click(playfire, null);
                     // Set after the click, so the end of a play stopped by this one doesn't close
                     // the window; a play that didn't start clears it after the switch.
                     m_auto = true;
                     break;
 
-                case "WIND_WARNING":
+                case MQTTSubscriber.PLAY_WIND_WARNING_COMMAND:
                     playwind_Click(playwind, null);
                     m_auto = true;
                     break;
 
-                case "WATER_WARNING":
+                case MQTTSubscriber.PLAY_WATER_WARNING_COMMAND:
                     playwater_Click(playwater, null);
                     m_auto = true;
                     break;
 
-                case "CHEMICAL_WARNING":
+                case MQTTSubscriber.PLAY_CHEMICAL_WARNING_COMMAND:
                     playchemical_Click(playchemical, null);
                     m_auto = true;
                     break;
 
-                case "RADIATION_WARNING":
+                case MQTTSubscriber.PLAY_RADIATION_WARNING_COMMAND:
                     playradix_Click(playradix, null);
                     m_auto = true;
                     break;
 
-                case "CUSTOM1_WARNING":
+                case MQTTSubscriber.PLAY_CUSTOM1_WARNING_COMMAND:
                     playcustomWarning1_Click(playcustomWarning1, null);
                     m_auto = true;
                     break;
 
-                case "CUSTOM2_WARNING":
+                case MQTTSubscriber.PLAY_CUSTOM2_WARNING_COMMAND:
                     playcustomWarning2_Click(playcustomWarning2, null);
                     m_auto = true;
                     break;
 
-                case "CUSTOM3_WARNING":
+                case MQTTSubscriber.PLAY_CUSTOM3_WARNING_COMMAND:
                     playcustomWarning3_Click(playcustomWarning3, null);
                     m_auto = true;
                     break;

@@ -53,7 +53,7 @@ namespace Rozhlas
 
                 switch (MQTTSubscriber.DecodeCommand(e.Message))
                 {
-                    case "STOP":
+                    case MQTTSubscriber.STOP_COMMAND:
                         // The close is posted so it runs after this handler returns instead of
                         // closing the window from inside the message callback; a STOP that arrives
                         // while nothing is playing is ignored.
@@ -70,7 +70,7 @@ namespace Rozhlas
                             },
                             null);
                         break;
-                    case "GET_CUSTOM_WARNINGS":
+                    case MQTTSubscriber.GET_CUSTOM_WARNINGS_NAME:
                         // The reply is semicolon-separated: the command name, then name and
                         // enabled flag for warnings 1 to 3 in that order.
                         m_mqttSubscriber.Send(m_setting.MQTTServerTopic, $"GET_CUSTOM_WARNINGS;{m_setting.CustomWarning1.Name};{m_setting.IsCustomWarning1};{m_setting.CustomWarning2.Name};{m_setting.IsCustomWarning2};{m_setting.CustomWarning3.Name};{m_setting.IsCustomWarning3}");
@@ -100,7 +100,7 @@ namespace Rozhlas
                 (a) => { z3.IsChecked = a; }, 
                 (a) => { z4.IsChecked = a; } );
 
-            playfire_Click(playfire, null);
+            playService_Click(playService, null);
         }
         private void m_audioLink_PlayChanged(object sender, PlayEventArgs e)
         {
@@ -109,7 +109,7 @@ namespace Rozhlas
         }
         private void ButtonsState(bool enabled)
         {
-            playfire.IsEnabled = enabled;
+            playService.IsEnabled = enabled;
         }
 
         protected override void OnClosing(CancelEventArgs e)
@@ -153,7 +153,7 @@ namespace Rozhlas
             return r;
         }
 
-        private void playfire_Click(object sender, RoutedEventArgs e)
+        private void playService_Click(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -32,7 +32,7 @@ namespace Rozhlas.Objects
             if (File.Exists(file.FilePath))
                 return file;
 
-            file = new MessageFile(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), string.Format("ServicePlay{0}.mp3", setting.LanguageID == 1 ? "CZ" : "SK"))) { Volume = setting.ServiceModeVolumeLink };
+            file = new MessageFile(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), string.Format("ServicePlay{0}.mp3", Utils.LanguageIDToString(setting.LanguageID)))) { Volume = setting.ServiceModeVolumeLink };
             if (File.Exists(file.FilePath))
                 return file;
 
