@@ -624,9 +624,9 @@ namespace Rozhlas
         private string DlgEnterText(string desc, string defText = null)
         {
             WindowEnterText w = new WindowEnterText(desc, defText);
-            var a = Utils.GetScreen(this, m_setting);
-            w.Left = a.Left + (a.Width - w.Width) / 2;
-            w.Top = a.Top + (a.Height / 2) - w.Height;
+            var rect = Utils.GetScreen(this, m_setting);
+            w.Left = rect.Left + (rect.Width - w.Width) / 2;
+            w.Top = rect.Top + (rect.Height / 2) - w.Height;
             w.Owner = this;
             w.ShowDialog();
             return w.textbox.Text.Trim();

@@ -41,10 +41,10 @@ namespace Rozhlas
             {
                 month.Items.Add(i);
             }
-            DateTime yearNow = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Years run from the stored year, or from the current year when none is set, up to
             // nine years ahead; an older stored year stays selectable.
-            for (int i = (m_item.PlayTime == DateTime.MinValue ? yearNow.Year : m_item.PlayTime.Year); i < yearNow.Year + 10; i++)
+            for (int i = (m_item.PlayTime == DateTime.MinValue ? now.Year : m_item.PlayTime.Year); i < now.Year + 10; i++)
             {
                 year.Items.Add(i);
             }
@@ -63,11 +63,11 @@ namespace Rozhlas
             }
             else
             {
-                hour.SelectedIndex = yearNow.Hour;
-                minute.SelectedIndex = yearNow.Minute;
-                year.SelectedItem = yearNow.Year;
-                month.SelectedItem = yearNow.Month;
-                day.SelectedItem = yearNow.Day;
+                hour.SelectedIndex = now.Hour;
+                minute.SelectedIndex = now.Minute;
+                year.SelectedItem = now.Year;
+                month.SelectedItem = now.Month;
+                day.SelectedItem = now.Day;
             }
         }
 

@@ -42,9 +42,9 @@ namespace Rozhlas.Objects
             return comp;
         }
 
-        protected IWaveSource AddEqualizer(IWaveSource ss, EqualizerParams cpar)
+        protected IWaveSource AddEqualizer(IWaveSource ss, EqualizerParams epar)
         {
-            if (!cpar.Enabled)
+            if (!epar.Enabled)
                 return ss;
 
             Equalizer eq;
@@ -54,7 +54,7 @@ namespace Rozhlas.Objects
             {
                 // Each percentage maps linearly onto ±MaxDB. For example, 50 gives 15 dB and -100
                 // gives -30 dB. Values needs at least as many entries as there are filters.
-                float value = (float)((cpar.Values[i] / 100d) * MaxDB);
+                float value = (float)((epar.Values[i] / 100d) * MaxDB);
                 eq.SampleFilters[i].AverageGainDB = value;
             }
 
