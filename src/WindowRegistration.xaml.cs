@@ -13,7 +13,7 @@ namespace Rozhlas
         public WindowRegistration(TimeSpan demoEnd, string installID)
         {
             InitializeComponent();
-            text.Text = Utils.VerisonText(GResource.Version);
+            text.Text = Utils.VersionText(GResource.Version);
             // TotalMinutes is a double, so a 90-second span is passed as 1.5; DemoEndIn decides
             // how it prints.
             text2.Text = string.Format(GResource.DemoEndIn, demoEnd.TotalMinutes);

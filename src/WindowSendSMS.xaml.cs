@@ -78,10 +78,10 @@ namespace Rozhlas
 
         private void SetData()
         {
-            charsCount.Text = m_GsmEncoding.CountLenght(text.Text.Trim()).ToString();
+            charsCount.Text = m_GsmEncoding.CountLength(text.Text.Trim()).ToString();
             charsMaxCount.Text = m_GsmEncoding.CurrentMax(text.Text.Trim()).ToString();
-            btYes.IsEnabled = m_GsmEncoding.CountLenght(text.Text.Trim()) > 0 && m_items.Any(p => p.Enabled);
-            warning.Foreground = m_GsmEncoding.CountLenght(text.Text.Trim()) > m_GsmEncoding.CurrentMax(text.Text.Trim()) ? new SolidColorBrush(Colors.Red) : new SolidColorBrush(Colors.White);
+            btYes.IsEnabled = m_GsmEncoding.CountLength(text.Text.Trim()) > 0 && m_items.Any(p => p.Enabled);
+            warning.Foreground = m_GsmEncoding.CountLength(text.Text.Trim()) > m_GsmEncoding.CurrentMax(text.Text.Trim()) ? new SolidColorBrush(Colors.Red) : new SolidColorBrush(Colors.White);
         }
 
         private void text_TextChanged(object sender, TextChangedEventArgs e)

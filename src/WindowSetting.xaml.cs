@@ -389,15 +389,15 @@ namespace Rozhlas
             DialogResult = false;
             Close();
         }
-        private void btChoosLibraryPath_Click(object sender, RoutedEventArgs e)
+        private void btChooseLibraryPath_Click(object sender, RoutedEventArgs e)
         {
-            var path = Utils.DlFolderChoose(this);
+            var path = Utils.DlgFolderChoose(this);
             if (path != null)
                 libraryPath.Text = path;
         }
-        private void btChoosServiceLibraryPath_Click(object sender, RoutedEventArgs e)
+        private void btChooseServiceLibraryPath_Click(object sender, RoutedEventArgs e)
         {
-            var path = Utils.DlFolderChoose(this);
+            var path = Utils.DlgFolderChoose(this);
             if (path != null)
                 servicelibraryPath.Text = path;
         }

@@ -12,7 +12,7 @@ namespace Rozhlas.Objects
     {
         WasapiCapture m_record = null;
         SoundInSource m_soundInSource = null;
-        WriteableBufferingSource m_writibleBuffer;
+        WriteableBufferingSource m_writableBuffer;
         byte[] m_buffer = new byte[0];
 
         bool m_encoderAvailable = false;
@@ -63,7 +63,7 @@ namespace Rozhlas.Objects
 
                 // create some output
                 if (createOutput)
-                    m_writibleBuffer = new WriteableBufferingSource(m_finalSource.WaveFormat, m_finalSource.WaveFormat.BytesPerSecond * 10);
+                    m_writableBuffer = new WriteableBufferingSource(m_finalSource.WaveFormat, m_finalSource.WaveFormat.BytesPerSecond * 10);
 
                 // Five seconds of audio per read. The array is reallocated only when the format's
                 // size differs from the last setup.
@@ -82,8 +82,8 @@ namespace Rozhlas.Objects
                         else
                             m_writer.Write(m_buffer, 0, read);
 
-                        if (m_writibleBuffer != null)
-                            m_writibleBuffer.Write(m_buffer, 0, read);
+                        if (m_writableBuffer != null)
+                            m_writableBuffer.Write(m_buffer, 0, read);
                     }
                 };
 
@@ -97,7 +97,7 @@ namespace Rozhlas.Objects
             }
 
             // Null unless createOutput was set.
-            return m_writibleBuffer;
+            return m_writableBuffer;
         }
 
         /// <summary>
@@ -232,10 +232,10 @@ namespace Rozhlas.Objects
                     m_soundInSource = null;
                 }
 
-                if (m_writibleBuffer != null)
+                if (m_writableBuffer != null)
                 {
-                    m_writibleBuffer.Dispose();
-                    m_writibleBuffer = null;
+                    m_writableBuffer.Dispose();
+                    m_writableBuffer = null;
                 }
 
                 m_record.Dispose();

@@ -54,7 +54,7 @@ namespace Rozhlas.Objects
         }
 
         [XmlIgnore]
-        public ObservableCollection<MessageItem> Items { get { return m_mesages; } }
+        public ObservableCollection<MessageItem> Items { get { return m_messages; } }
 
         /// <summary>
         /// Setter replaces the collection and renumbers Order from 0 while making this the parent
@@ -62,12 +62,12 @@ namespace Rozhlas.Objects
         /// </summary>
         public MessageItem[] Messages
         {
-            get { return m_mesages.ToArray(); }
+            get { return m_messages.ToArray(); }
             set
             {
-                m_mesages = new ObservableCollection<MessageItem>(value);
+                m_messages = new ObservableCollection<MessageItem>(value);
                 var order = 0;
-                foreach (var item in m_mesages)
+                foreach (var item in m_messages)
                 {
                     item.Parent = this;
                     item.Order = order;
@@ -162,15 +162,15 @@ namespace Rozhlas.Objects
 
         public void Add(string name, string file)
         {
-            var mi = new MessageItem() { Name = name, FilePath = file, Parent = this, Order = m_mesages.Count };
-            m_mesages.Add(mi);
+            var mi = new MessageItem() { Name = name, FilePath = file, Parent = this, Order = m_messages.Count };
+            m_messages.Add(mi);
             IsChanged = true;
             ShowInfo();
         }
 
         public void Remove(MessageItem message)
         {
-            m_mesages.Remove(message);
+            m_messages.Remove(message);
             IsChanged = true;
         }
 
@@ -238,7 +238,7 @@ namespace Rozhlas.Objects
         string m_name;
         int m_order;
 
-        ObservableCollection<MessageItem> m_mesages = new ObservableCollection<MessageItem>();
+        ObservableCollection<MessageItem> m_messages = new ObservableCollection<MessageItem>();
 
         DateTime m_lastPlayTime = DateTime.Now.AddDays(-1);
 

@@ -61,7 +61,7 @@ namespace Rozhlas.Objects
             return wnd.textbox.Text.Trim();
         }
 
-        public static string VerisonText(string format)
+        public static string VersionText(string format)
         {
             // Throws if the assembly has no AssemblyTitle attribute. The format receives title as
             // {0} and version as {1}.
@@ -114,7 +114,7 @@ namespace Rozhlas.Objects
         /// <summary>
         /// Returns null when the folder dialog is not confirmed.
         /// </summary>
-        public static string DlFolderChoose(Window parent)
+        public static string DlgFolderChoose(Window parent)
         {
             using (var dialog = new OpenFolderDialog())
             {

@@ -92,8 +92,8 @@ namespace Rozhlas.Tests
         public async Task SmsTextIsCountedAndSentOnSmsBranch()
         {
             var gsm = new GSMEncoding();
-            Assert.Equal((4, 160), (gsm.CountLenght("Ahoj"), gsm.CurrentMax("Ahoj")));
-            Assert.Equal((7, 70), (gsm.CountLenght("Ahoj ž"), gsm.CurrentMax("Ahoj ž")));
+            Assert.Equal((4, 160), (gsm.CountLength("Ahoj"), gsm.CurrentMax("Ahoj")));
+            Assert.Equal((7, 70), (gsm.CountLength("Ahoj ž"), gsm.CurrentMax("Ahoj ž")));
 
             await using var broker = await Broker.Start(m => { });
             var groups = new SMSSendGroupsItemDTO { Text = "Ahoj ž", PhoneNumbers = new List<string> { "+421900111222" } };

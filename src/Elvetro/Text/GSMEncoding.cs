@@ -8,7 +8,7 @@ namespace Elvetro.Text {
     /// </summary>
     public class GSMEncoding {
         /// <summary>
-        /// Keys are the characters the GSM alphabet can carry. CurrentMax and CountLenght read only
+        /// Keys are the characters the GSM alphabet can carry. CurrentMax and CountLength read only
         /// the keys and the array lengths, never the byte values, so a one-element entry counts as
         /// 1 and a two-element entry as 2.
         /// </summary>
@@ -42,7 +42,7 @@ namespace Elvetro.Text {
         /// </summary>
         /// <param name="text">The text to encode</param>
         /// <returns>number of bytes it will need</returns>
-        public Int32 CountLenght(string text) {
+        public Int32 CountLength(string text) {
             // Characters outside the table count 2 each. For example, "Hi €" is 1+1+1+2 = 5, and
             // "Ahoj ž" is 5 table characters plus 2 for 'ž' = 7. Empty text gives 0.
             return
@@ -188,7 +188,7 @@ namespace Elvetro.Text {
             _charToByte.Add('ü', new byte[] { 126 });
             _charToByte.Add('à', new byte[] { 127 });
             // Every entry from here on is two elements long, so each of these characters counts as
-            // 2 in CountLenght while still allowing the 160 limit in CurrentMax.
+            // 2 in CountLength while still allowing the 160 limit in CurrentMax.
             _charToByte.Add('€', new byte[] { 27, 101 });
             _charToByte.Add('\f', new byte[] { 27, 10 });
             _charToByte.Add('[', new byte[] { 27, 60 });
