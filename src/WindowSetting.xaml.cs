@@ -406,7 +406,7 @@ namespace Rozhlas
         /// Fills the slider's selection from 0 to the current value. It is used for the compressor
         /// sliders.
         /// </summary>
-        private void Threshold2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void compressor_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             (sender as Slider).SelectionStart = 0;
             (sender as Slider).SelectionEnd = e.NewValue;
@@ -416,7 +416,7 @@ namespace Rozhlas
         /// equalizer band at -6 shows the selection from -6 to 0; at +4 it shows 0 to 4.
         /// SelectionStart must stay at or below SelectionEnd.
         /// </summary>
-        private void Threshold_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             var s = sender as Slider;
             if (e.NewValue >= 0)
