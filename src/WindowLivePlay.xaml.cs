@@ -232,7 +232,7 @@ namespace Rozhlas
 
 
 
-        private void m2_Unchecked(object sender, RoutedEventArgs e)
+        private void signature_Unchecked(object sender, RoutedEventArgs e)
         {
             m_recordItem.SetSignature(s1.IsChecked.Value,
                                            m1.IsChecked.Value,

@@ -171,7 +171,7 @@ namespace Rozhlas
             m_item.SetSignature(s1.IsChecked.Value, m1.IsChecked.Value, s2.IsChecked.Value, m2.IsChecked.Value);
         }
 
-        private void m2_Unchecked(object sender, RoutedEventArgs e)
+        private void signature_Unchecked(object sender, RoutedEventArgs e)
         {
             m_item.SetSignature(s1.IsChecked.Value, m1.IsChecked.Value, s2.IsChecked.Value, m2.IsChecked.Value);
         }
